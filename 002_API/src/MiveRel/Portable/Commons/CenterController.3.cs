@@ -7,7 +7,7 @@ using MiveRel.Portable.Models;
 
 namespace MiveRel.Portable.Commons
 {
-    public class CenterController
+    public partial class CenterController
     {
         /// <summary>
         /// Static, so every CenterController instance shares one login. GetCustomersListAsync reads
@@ -98,82 +98,32 @@ namespace MiveRel.Portable.Commons
 
         public async Task<DataResponse<List<ReportModel>>> GetReportModelMasterPreviewAsync(string reportName, string scope, string time, string txtSearch = null, int pageIndex = 0, int pageSize = 30)
         {
-            HttpRequestHelper<List<ReportModel>> request = new HttpRequestHelper<List<ReportModel>>();
-            var url = $"{GlobalParameter.HOST}{GlobalParameter.GET_REPORT_MASTER_URL}";
-            // Arguments fill the placeholders of POST_REPORT_MODEL_MASTER_POST by position, so
-            // reordering them here or in the format string silently swaps query values. pageIndex
-            // starts at 0 and pageSize defaults to 30, so page 2 of a default listing is pageIndex
-            // 1.
-            var requestUrl = $"{url}{String.Format(GlobalParameter.POST_REPORT_MODEL_MASTER_POST, reportName, scope, time, pageIndex, pageSize)}";
-            // Search is added with '&', which assumes the formatted part already opened the query
-            // string. Null, empty or whitespace-only search text leaves the parameter out
-            // entirely.
-            if (!string.IsNullOrWhiteSpace(txtSearch))
-                requestUrl += $"&{GlobalParameter.TXT_SEARCH_PARAM}{txtSearch}";
-
-            DataResponse<List<ReportModel>> result = await request.GetDataTranferAsync(requestUrl);
-            return result;
+            return await GetAllDbReportMasterPreview(reportName, scope, time, txtSearch, pageIndex, pageSize);
         }
 
         public async Task<DataResponse<List<ReportModel>>> GetReportModelDetailPreviewAsync(string reportName, string scope1, string scopevalue1, string scope2, string time, string txtSearch = null, int pageIndex = 0, int pageSize = 30)
         {
-            HttpRequestHelper<List<ReportModel>> request = new HttpRequestHelper<List<ReportModel>>();
-            var url = $"{GlobalParameter.HOST}{GlobalParameter.GET_REPORT_DETAIL_URL}";
-            // Seven positional arguments; the order must match POST_REPORT_MODEL_DETAIL_POST
-            // exactly.
-            var requestUrl = $"{url}{String.Format(GlobalParameter.POST_REPORT_MODEL_DETAIL_POST, reportName, scope1, scopevalue1, scope2, time, pageIndex, pageSize)}";
-            if (!string.IsNullOrWhiteSpace(txtSearch))
-                requestUrl += $"&{GlobalParameter.TXT_SEARCH_PARAM}{txtSearch}";
-
-            DataResponse<List<ReportModel>> result = await request.GetDataTranferAsync(requestUrl);
-            return result;
+            return await GetAllDbReportdetailPreview(reportName, scope1, scopevalue1, scope2, time, txtSearch, pageIndex, pageSize);
         }
 
         public async Task<DataResponse<List<ReportModelDetail>>> GetReportModelDetailMailerPreviewAsync(string reportName, string scope1, string scopevalue1, string scope2, string scopevalue2, string time, string txtSearch = null, int pageIndex = 0, int pageSize = 30)
         {
-            HttpRequestHelper<List<ReportModelDetail>> request = new HttpRequestHelper<List<ReportModelDetail>>();
-            var url = $"{GlobalParameter.HOST}{GlobalParameter.GET_REPORT_DETAIL_MAILER_URL}";
-            // Eight positional arguments: both scope pairs, then time, then paging. The order must
-            // match POST_REPORT_MODEL_DETAIL_MAILER.
-            var requestUrl = $"{url}{String.Format(GlobalParameter.POST_REPORT_MODEL_DETAIL_MAILER, reportName, scope1, scopevalue1, scope2, scopevalue2, time, pageIndex, pageSize)}";
-            if (!string.IsNullOrWhiteSpace(txtSearch))
-                requestUrl += $"&{GlobalParameter.TXT_SEARCH_PARAM}{txtSearch}";
-
-            DataResponse<List<ReportModelDetail>> result = await request.GetDataTranferAsync(requestUrl);
-            return result;
+            return await GetAllDbReportDetailMailerPreview(reportName, scope1, scopevalue1, scope2, scopevalue2, time, txtSearch, pageIndex, pageSize);
         }
 
         public async Task<DataResponse<string>> PostAddTrackingAsync(TrackingM data)
         {
-            HttpRequestHelper<string> request = new HttpRequestHelper<string>();
-            // The same TrackingM shape is posted to add and to delete; only the endpoint differs.
-            var model = JsonConvert.SerializeObject(data);
-            var url = $"{GlobalParameter.HOST}{GlobalParameter.AUTO_ADD_TRACKINGID}";
-            var result = await request.PostDataTranferAsync(model, url);
-            return result;
+            return await AddTracking(data);
         }
 
         public async Task<DataResponse<string>> PostDelTrackingAsync(TrackingM data)
         {
-            HttpRequestHelper<string> request = new HttpRequestHelper<string>();
-            var model = JsonConvert.SerializeObject(data);
-            var url = $"{GlobalParameter.HOST}{GlobalParameter.DELETE_TRACKINGID}";
-            var result = await request.PostDataTranferAsync(model, url);
-            return result;
+            return await DelTracking(data);
         }
 
         public async Task<DataResponse<List<TrackingM>>> GetTrackingListPreviewAsync(string deviceid, string txtSearch = null, int pageIndex = 0, int pageSize = 30)
         {
-            HttpRequestHelper<List<TrackingM>> request = new HttpRequestHelper<List<TrackingM>>();
-            var url = $"{GlobalParameter.HOST}{GlobalParameter.GET_TRACKING_LIST}";
-            // Only deviceid and paging go into TRACKING_LIST_PARAM; the search text is appended
-            // separately below under the same whitespace rule as the report queries.
-            var requestUrl = $"{url}{String.Format(GlobalParameter.TRACKING_LIST_PARAM, deviceid, pageIndex, pageSize)}";
-            if (!string.IsNullOrWhiteSpace(txtSearch))
-                requestUrl += $"&{GlobalParameter.TXT_SEARCH_PARAM}{txtSearch}";
-
-            DataResponse<List<TrackingM>> result = await request.GetDataTranferAsync(requestUrl);
-            return result;
+            return await GetAllTrackingByDevice(deviceid, txtSearch, pageIndex, pageSize);
         }
 
         /// <summary>

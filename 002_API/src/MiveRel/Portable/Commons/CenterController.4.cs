@@ -12,7 +12,7 @@ namespace MiveRel.Portable.Commons
     /// typed to the expected payload, and returns the helper's DataResponse unchanged. Nothing is
     /// cached between calls.
     /// </summary>
-    public class CenterController
+    public partial class CenterController
     {
         public async Task<DataResponse<List<CountryCBX>>> GetCountries()
         {

@@ -1,7 +1,5 @@
 using API.Models;
 using Newtonsoft.Json;
-using Plugin.Geolocator;
-using Plugin.Geolocator.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
 using API.Models;
-using MiveRel.Portable.API.Models;
-using MiveRel.Portable.Modules.Commons;
-using MiveRel.Portable.Modules.Requests;
 using System.Net.Http;
 using Newtonsoft.Json;
 using System.Linq;
-using MiveRel.Portable.Modules.Commons.Exceptions;
 using System.Threading.Tasks;
 
 namespace MiveRel.Portable.Commons

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 using MiveRel.Portable.Models;
-using Xamarin.Forms;
 
 namespace MiveRel.Portable.Commons
 {

@@ -3,7 +3,6 @@ using API.Models;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using Xamarin.Forms;
 using MiveRel;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -5,8 +5,6 @@ using MiveRel.Portable.Models;
 using API.Models;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
-using MiveRel.Portable.Commons.Interface;
-using MiveRel.Portable.Commons.AppException;
 using System.Threading.Tasks;
 
 namespace MiveRel.Portable.Commons
@@ -23,22 +21,22 @@ namespace MiveRel.Portable.Commons
         #region Log in
 
         /// <summary>
-        /// Every member of this partial class only awaits the matching static helper and returns
-        /// its DataResponse unchanged. Exceptions from the helper reach the caller as they are, and
+        /// Every member of this partial class only awaits the method that implements it and returns
+        /// its DataResponse unchanged. Exceptions from that method reach the caller as they are, and
         /// no retry or mapping happens here.
         /// </summary>
         public async Task<DataResponse<LoginDataContract>> LoginAsync(LoginModel dataObject)
         {
-            return await Login.LoginAsync(dataObject);
+            return await PostLoginAsync(dataObject);
         }
 
         /// <summary>
         /// The imei and push id are forwarded exactly as given. Empty or null values are left to
-        /// Login.RegisterPushNotification to handle.
+        /// PostDeviceRegisterIDAsync to handle.
         /// </summary>
         public async Task<DataResponse<string>> RegisterPushNotificationAsync(string imei, string pushNotificationId)
         {
-            return await Login.RegisterPushNotification(imei, pushNotificationId);
+            return await PostDeviceRegisterIDAsync(imei, pushNotificationId);
         }
 
         #endregion
@@ -50,7 +48,7 @@ namespace MiveRel.Portable.Commons
         /// </summary>
         public async Task<DataResponse<List<EmployeeCBX>>> LoadEmployeeAsync(string postOfficeId)
         {
-            return await CenterManagement.LoadEmployeeAsync(postOfficeId);
+            return await GetDeliveryBoyAsync(postOfficeId);
         }
         #endregion
 
@@ -58,27 +56,27 @@ namespace MiveRel.Portable.Commons
 
         public async Task<DataResponse<List<ServiceTypesDataContract>>> LoadServiceTypesAsync()
         {
-            return await QuickInput.LoadServiceTypesAsync();
+            return await GetServiceTypesAsync();
         }
 
         public async Task<DataResponse<List<MailerTypeDataContract>>> LoadMailerTypesAsync()
         {
-            return await QuickInput.LoadMailerTypesAsync();
+            return await GetMailerTypesAsync();
         }
 
         public async Task<DataResponse<List<CustomerDataContract>>> LoadCustomersAsync()
         {
-            return await QuickInput.LoadCustomersAsync();
+            return await GetCustomersListAsync();
         }
 
         public async Task<DataResponse<List<PostOfficeDataContract>>> LoadPostOfficeAsync()
         {
-            return await QuickInput.LoadPostOfficeAsync();
+            return await GetPostOfficeListAsync();
         }
 
         public async Task<DataResponse<List<CountryCBX>>> LoadCountryAsync()
         {
-            return await QuickInput.LoadCountryAsync();
+            return await GetCountrysListAsync();
         }
 
         /// <summary>
@@ -87,7 +85,7 @@ namespace MiveRel.Portable.Commons
         /// </summary>
         public async Task<DataResponse<List<ProvinceCBX>>> LoadProvinceAsync(string countryId = "VN")
         {
-            return await QuickInput.LoadProvinceAsync(countryId);
+            return await GetProvinceByCountryId(countryId);
         }
 
         /// <summary>
@@ -97,38 +95,38 @@ namespace MiveRel.Portable.Commons
         /// </summary>
         public async Task<DataResponse<List<PostOfficeCBX>>> LoadPostOfficeByProvinceAsync(string provinceId)
         {
-            return await QuickInput.LoadPostOfficeByProvinceAsync(provinceId);
+            return await GetPostOfficeByProvinceId(provinceId);
         }
 
         public async Task<DataResponse<List<DistrictCBX>>> LoadDistrictAsync(string provinceId)
         {
-            return await QuickInput.LoadDistrictAsync(provinceId);
+            return await GetDistrictByProvinceId(provinceId);
         }
 
         public async Task<DataResponse<List<WardCBX>>> LoadWardAsync(string districtId)
         {
-            return await QuickInput.LoadWardAsync(districtId);
+            return await GetWardByDistrictId(districtId);
         }
 
         public async Task<DataResponse<List<ProductTypeCBX>>> LoadProductTypesAsync()
         {
-            return await QuickInput.LoadProductTypesAsync();
+            return await GetProduct_Types();
         }
 
 
         public async Task<DataResponse<List<ValueListCBX>>> LoadPRTypesMELNOTIXAsync()
         {
-            return await QuickInput.LoadPRTypesMELNOTIXAsync();
+            return await Get_Pr_Types_Melnotix();
         }
 
         public async Task<DataResponse<List<ValueListCBX>>> LoadProviderMELNOTIXAsync()
         {
-            return await QuickInput.LoadProviderMELNOTIXAsync();
+            return await GetProduct_Tracking();
         }
 
         public async Task<DataResponse<List<ServiceCBX>>> LoadServicesAsync()
         {
-            return await QuickInput.LoadServicesAsync();
+            return await GetServices();
         }
 
         /// <summary>
@@ -136,7 +134,7 @@ namespace MiveRel.Portable.Commons
         /// </summary>
         public async Task<DataResponse<string>> AddNewQuickInputAsync(QuickInputModel dataObject)
         {
-            return await QuickInput.AddNewQuickInputAsync(dataObject);
+            return await AddQuickInput(dataObject);
         }
 
         /// <summary>
@@ -146,12 +144,12 @@ namespace MiveRel.Portable.Commons
         /// </summary>
         public async Task<DataResponse<List<MailerCurrentModel>>> GetAllQuickInputViewAsync(DateTime fromDate, DateTime toDate, string customerid = "", string txtSearch = "", int pageIndex = 0, int pageSize = 30)
         {
-            return await QuickInput.GetAllQuickInputViewAsync(fromDate, toDate, customerid, txtSearch, pageIndex, pageSize);
+            return await getAllQuickInput(fromDate, toDate, customerid, txtSearch, pageIndex, pageSize);
         }
 
         public async Task<DataResponse<List<MailerCurrentModel>>> GetAllAcceptMailerAsync(DateTime fromDate, DateTime toDate, string customerid = "", string txtSearch = "", int pageIndex = 0, int pageSize = 30)
         {
-            return await QuickInput.GetAllAcceptMailerAsync(fromDate, toDate, customerid, txtSearch, pageIndex, pageSize);
+            return await GetAcceptMailerCurrentAsync(fromDate, toDate, customerid, txtSearch, pageIndex, pageSize);
         }
 
 
@@ -161,7 +159,7 @@ namespace MiveRel.Portable.Commons
         /// </summary>
         public async Task<DataResponse<QuickInputModel>> CaculatePriceAsync(QuickInputModel dataObject)
         {
-            return await QuickInput.CaculatePriceAsync(dataObject);
+            return await CaculatePriceTo(dataObject);
         }
 
         /// <summary>
@@ -169,35 +167,21 @@ namespace MiveRel.Portable.Commons
         /// </summary>
         public async Task<DataResponse<MailerModel>> MailerCaculatePriceAsync(MailerModel dataObject)
         {
-            return await QuickInput.MailerCaculatePriceAsync(dataObject);
+            return await CaculateMailerTo(dataObject);
         }
 
         /// <summary>
-        /// Asks the helper for a new mailer number. Nothing here caches or reuses earlier numbers.
+        /// Asks the server for a new mailer number. Nothing here caches or reuses earlier numbers.
         /// </summary>
         public async Task<DataResponse<string>> GenerateMailerNoAsync()
         {
-            return await QuickInput.GenerateMailerNoAsync();
+            return await GetGenerateMailerNo();
         }
 
-
-        #endregion
-
-        #region Send Mailer
-
-        public async Task<DataResponse<List<SendMTModel>>> GetAllSendMailerPreviewAsync(DateTime fromDate, DateTime toDate, string receiveProvince = null, string txtSearch = null, int pageIndex = 0, int pageSize = 30)
-        {
-            return await SendMailer.GetAllSendMailerPreviewAsync(fromDate, toDate, receiveProvince, txtSearch, pageIndex, pageSize);
-        }
 
         #endregion
 
         #region Delivery Mailer
-
-        public async Task<DataResponse<List<MailerCODDelivery>>> GetAllMailerCODPreviewAsync(DateTime fromDate, DateTime toDate, string txtSearch = null, int pageIndex = 0, int pageSize = 30)
-        {
-            return await DeliveryMailer.GetAllMailerCODPreviewAsync(fromDate, toDate, txtSearch, pageIndex, pageSize);
-        }
 
         /// <summary>
         /// Covers the same date window as GetAllMailerCODPreviewAsync but without search or paging,
@@ -205,16 +189,7 @@ namespace MiveRel.Portable.Commons
         /// </summary>
         public async Task<DataResponse<MailerCODRemainingCount>> GetRemainingCODReceiptCountAsync(DateTime fromDate, DateTime toDate)
         {
-            return await DeliveryMailer.GetRemainingCODReceiptCountAsync(fromDate, toDate);
-        }
-
-        #endregion
-
-        #region Receive Mailer
-
-        public async Task<DataResponse<List<ReceiveMTModel>>> GetAllReceiveMailerPreviewAsync(DateTime fromDate, DateTime toDate, string fromPO = null, string txtSearch = null, int pageIndex = 0, int pageSize = 30)
-        {
-            return await ReceiveMailer.GetAllReceiveMailerPreviewAsync(fromDate, toDate, fromPO, txtSearch, pageIndex, pageSize);
+            return await GetMailerCODRemainingCount(fromDate, toDate);
         }
 
         #endregion
@@ -226,7 +201,7 @@ namespace MiveRel.Portable.Commons
         /// </summary>
         public async Task<DataResponse<string>> SendMailerToTTKTAsync(List<SendMTModel> dataObject)
         {
-            return await SendMailer.SendMailerToTTKTAsync(dataObject);
+            return await UpLoadOffLineDataSend(dataObject);
         }
 
         /// <summary>
@@ -235,7 +210,7 @@ namespace MiveRel.Portable.Commons
         /// </summary>
         public async Task<DataResponse<string>> SendMailerToProvinceAsync(List<SendMTModel> dataObject, string postOfficeId)
         {
-            return await SendMailer.SendMailerToProvinceAsync(dataObject, postOfficeId);
+            return await UpLoadOffLineDataSendMTTo(dataObject, postOfficeId);
         }
 
         #endregion
@@ -245,7 +220,7 @@ namespace MiveRel.Portable.Commons
         //receive and delivery
         public async Task<DataResponse<string>> ReceiveMailerAndDeliveryToProvinceAsync(List<ReceiveMTModel> dataObject, string employeeId)
         {
-            return await ReceiveMailer.ReceiveMailerAndDeliveryToProvinceAsync(dataObject, employeeId);
+            return await PostReceiveMailerDelivery(employeeId, dataObject);
         }
 
         /// <summary>
@@ -254,12 +229,12 @@ namespace MiveRel.Portable.Commons
         /// </summary>
         public async Task<DataResponse<string>> DeliveryMailerToProvinceAsync(List<MailerCurrentModel> dataObject, string employeeId)
         {
-            return await ReceiveMailer.DeliveryMailerToProvinceAsync(dataObject, employeeId);
+            return await PostDeliveryMailer(employeeId, dataObject);
         }
 
         public async Task<DataResponse<string>> ReceiveMailerOnlyToProvinceAsync(List<ReceiveMTModel> dataObject)
         {
-            return await ReceiveMailer.ReceiveMailerOnlyToProvinceAsync(dataObject);
+            return await PostReceiveOnly(dataObject);
         }
 
         #endregion
@@ -268,12 +243,12 @@ namespace MiveRel.Portable.Commons
 
         public async Task<DataResponse<List<MailerCurrentModel>>> GetAllCurrentMailerPreviewAsync(DateTime fromDate, DateTime toDate, string statusId = null, string txtSearch = null, int pageIndex = 0, int pageSize = 30)
         {
-            return await CurrentMailer.GetAllCurrentMailerPreviewAsync(fromDate, toDate, statusId, txtSearch, pageIndex, pageSize);
+            return await GetAllMailerbegan(fromDate, toDate, statusId, txtSearch, pageIndex, pageSize);
         }
 
         public async Task<DataResponse<string>> UpdateMailerAsync(MailerModel dataObject)
         {
-            return await CurrentMailer.UpdateMailerAsync(dataObject);
+            return await PostUpdateMailer(dataObject);
         }
 
         /// <summary>
@@ -282,12 +257,12 @@ namespace MiveRel.Portable.Commons
         /// </summary>
         public async Task<DataResponse<string>> PostImportFileAsync(byte[] data)
         {
-            return await CurrentMailer.PostImportFileAsync(data);
+            return await PostImportFile(data);
         }
 
         public async Task<DataResponse<List<MailerCurrentModel>>> GetProcessImportAsync(string path)
         {
-            return await CurrentMailer.GetProcessImportAsync(path);
+            return await GetProcessImportFile(path);
         }
 
         #endregion

@@ -10,6 +10,7 @@ namespace MiveRel.Portable.Commons
         public static string DECIMAL_DEFAULT_STRING = "0.0";
         public static string SUMARY_QUANTITY_TYPE_STRING = "Quantity";
         public static string SUMARY_AMOUNT_TYPE_STRING = "Amount";
+        public static string SUMARY_HOME_SRCEEN_STRING = "Home";
         public static int PAGE_SIZE = 20;
         public static int LIST_ITEM_HEIGHT = 80;
         public static int LIST_NOTIFICATION_ITEM_HEIGHT = 68;
@@ -40,6 +41,7 @@ namespace MiveRel.Portable.Commons
         public static string GET_MAILER_TYPES_URL = "api/common/GetMailerTypeCBX";
 
         public static string GET_STATUS_TYPES_URL = "api/common/GetDeliveryConfirmStatusCBX";
+        public static string GET_DELIVERY_STATUS_URL = GET_STATUS_TYPES_URL;
 
         public static string GET_COD_TYPES_URL = "api/common/GetCODTypeCBX";
         public static string GET_CASH_PAYMENT_URL = "api/common/GetCashPaymentCBX";
@@ -83,6 +85,7 @@ namespace MiveRel.Portable.Commons
         public static string GET_DELIVERY_DETAIL_URL = "api/delivery/GetMailerForConfirm?mailerid={0}&docid={1}";
 
         public static string GET_NOTIFICATION_DETAIL_URL = "api/notification/GetNotiDetail?documentid={0}&isReceiveView={1}";
+        public static string FIND_NOTIFICATION_URL = GET_NOTIFICATION_DETAIL_URL;
 
         public static string POST_UPDATE_DELEVERY_TO_URL = "api/delivery/complete";
         public static string POST_UPDATE_DELEVERY_RETURN_URL = "api/delivery/CompleteReturn";
@@ -97,6 +100,7 @@ namespace MiveRel.Portable.Commons
         public static string POST_MAILER_CACULATE_PRICE_TO_URL = "api/common/MailerCalPrice";
 
         public static string GET_TRACKING_MAILER_URL = "api/common/tracking?mailerid={0}";
+        public static string GET_TRACKING_DELIVERY = GET_TRACKING_MAILER_URL;
         public static string GET_TRACKING_MAILER_PUBLIC_URL = "api/tracking/tracking?mailerid={0}&providerid={1}";
 
         public static string GET_DASHBOARD_SUMARY_URL = "api/Dashboard/GetSummaryMobile?type={0}";
@@ -115,6 +119,7 @@ namespace MiveRel.Portable.Commons
         public static string POST_SEND_MAILER_TO_PROVINCE_URL = "api/SendReceive/SendMailerToProvince?topoid={0}";
 
         public static string POST_RECEIVE_MAILER_DELIVERY_URL = "api/SendReceive/ReceiveMailerAndDelivery?EmployeeDeliveryID={0}";
+        public static string POST_RECEIVE_MAILER_TO_TTKT_URL = POST_RECEIVE_MAILER_DELIVERY_URL;
 
         public static string POST_DELIVERY_MAILER_URL = "api/Mailer/CreateMailerDelivery?EmployeeDeliveryID={0}";
 
@@ -148,6 +153,7 @@ namespace MiveRel.Portable.Commons
 
         public static string GET_USER_PROFIELD_URL = "api/AD/GetUserProfield";
         public static string GET_USER_CHANGE_PASS_URL = "api/AD/UserChangePass?oldpass={0}&newpass={1}&newpassconfirm={2}";
+        public static string POST_CHANGE_PASS_ACCOUNT_URL = GET_USER_CHANGE_PASS_URL;
 
         public static string GET_ALL_DB_REPORT_MASTER_PREVIEW_URL = "api/DBReport/GetDBReportMaster?reportname={0}&scope={1}&time={2}&txtsearch={3}&pageindex={4}&pagesize={5}";
         public static string GET_ALL_DB_REPORT_DETAIL_PREVIEW_URL = "api/DBReport/GetDBReportDetail?reportname={0}&scope1={1}&scopevalue1={2}&scope2={3}&time={4}&txtsearch={5}&pageindex={6}&pagesize={7}";

@@ -50,7 +50,7 @@ namespace MiveRel.Portable.Commons {
             var r = await httpHelper.GetDataTranferAsync(url);
             return r;
         }
-        public async static Task<DataResponse<List<SendMTModel>>> GetAllSendMailerPreviewAsync(DateTime fromDate, DateTime toDate, string receiveProvince, string txtSearch, int pageIndex, int pageSize)
+        public async Task<DataResponse<List<SendMTModel>>> GetAllSendMailerPreviewAsync(DateTime fromDate, DateTime toDate, string receiveProvince, string txtSearch, int pageIndex, int pageSize)
         {
             var httpHelper = new HttpRequestHelper<List<SendMTModel>>();
             // Argument order must match the placeholder order in GET_ALL_SEND_MAILER_PREVIEW_URL;
@@ -59,7 +59,7 @@ namespace MiveRel.Portable.Commons {
             var r = await httpHelper.GetDataTranferAsync(id);
             return r;
         }
-        public async static Task<DataResponse<List<MailerCODDelivery>>> GetAllMailerCODPreviewAsync(DateTime fromDate, DateTime toDate, string txtSearch, int pageIndex, int pageSize)
+        public async Task<DataResponse<List<MailerCODDelivery>>> GetAllMailerCODPreviewAsync(DateTime fromDate, DateTime toDate, string txtSearch, int pageIndex, int pageSize)
         {
             var httpHelper = new HttpRequestHelper<List<MailerCODDelivery>>();
             var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_MAILER_COD_PREVIEW_URL, fromDate, toDate, txtSearch, pageIndex, pageSize);
@@ -74,7 +74,7 @@ namespace MiveRel.Portable.Commons {
             var r = await httpHelper.GetDataTranferAsync(id);
             return r;
         }
-        public async static Task<DataResponse<List<ReceiveMTModel>>> GetAllReceiveMailerPreviewAsync(DateTime fromDate, DateTime toDate, string fromPO, string txtSearch, int pageIndex, int pageSize)
+        public async Task<DataResponse<List<ReceiveMTModel>>> GetAllReceiveMailerPreviewAsync(DateTime fromDate, DateTime toDate, string fromPO, string txtSearch, int pageIndex, int pageSize)
         {
             var httpHelper = new HttpRequestHelper<List<ReceiveMTModel>>();
 
