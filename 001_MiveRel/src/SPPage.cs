@@ -1,4 +1,3 @@
-using Plugin.DeviceInfo;
 using MiveRel.Commons;
 using Xamarin.Forms;
 

@@ -4,7 +4,6 @@ using API.Models;
 using MiveRel.Pages;
 using MiveRel.Portable.Commons;
 using MiveRel.Portable.Models;
-using MiveRel.Portable.Services;
 
 namespace MiveRel.FilterControls
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MiveRel.Model;
 using MiveRel.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

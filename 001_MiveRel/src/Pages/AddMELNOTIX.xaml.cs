@@ -72,7 +72,7 @@ namespace MiveRel.Pages
 
         private void PRTypeIDServiceStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.Service);
+            ExpandedList(ExtendedList.PRTYPES);
         }
 
         private async void ExpandedList(ExtendedList listType)

@@ -56,7 +56,7 @@ namespace MiveRel.Pages
 		#region PickerLists
 		void ProductTypeServiceStackLayout_Tapped (object sender, EventArgs e)
 		{
-			ExpandedList(ExtendedList.ListProductType);
+			ExpandedList(ExtendedList.PRODUCT_TYPES);
 		}
 
 		async void ExpandedList(ExtendedList listType)

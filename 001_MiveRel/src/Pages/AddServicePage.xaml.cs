@@ -76,7 +76,7 @@ namespace MiveRel.Pages
 
         private void ServiceStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.SERVICE_LIST);
+            ExpandedList(ExtendedList.SERVICES);
         }
 
         private async void ExpandedList(ExtendedList listType)

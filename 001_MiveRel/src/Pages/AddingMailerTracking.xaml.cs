@@ -52,7 +52,7 @@ namespace MiveRel.Pages
 
 		void ProviderIDServiceStackLayout_Tapped (object sender, EventArgs e)
 		{
-			ExpandedList(ExtendedList.ListProviderID);
+			ExpandedList(ExtendedList.PROVINDER);
 		}
 
 		async void ExpandedList(ExtendedList listType)

@@ -4,8 +4,6 @@ using Xamarin.Forms;
 using MiveRel.Commons;
 using MiveRel.Portable.Commons;
 using MiveRel.Pages.Extensions;
-using MiveRel.Portable.Messages;
-using MiveRel.Events;
 
 namespace MiveRel.Pages
 {

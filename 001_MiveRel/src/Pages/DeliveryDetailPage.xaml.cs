@@ -1,14 +1,10 @@
 using API.Models;
 using System;
 using MiveRel.Commons;
-using MiveRel.Interfaces;
-using MiveRel.Models;
 using MiveRel.Pages.Extensions;
 using MiveRel.Portable.Commons;
 using MiveRel.ViewModels;
 using Xamarin.Forms;
-using XLabs.Ioc;
-using XLabs.Platform.Device;
 
 namespace MiveRel.Pages
 {
@@ -121,7 +117,7 @@ namespace MiveRel.Pages
 
         private void StatusStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.DeliveryDateFromTime);
+            ExpandedList(ExtendedList.Status);
         }
 
         private void ReasonStackLayout_Tapped(object sender, EventArgs e)
@@ -129,7 +125,7 @@ namespace MiveRel.Pages
             // The reason list opens only when the view model allows it for the current status.
             if (_viewModel.CheckReasonExpand())
             {
-                ExpandedList(ExtendedList.DeliveryDateToTime);
+                ExpandedList(ExtendedList.Reason);
             }
         }
 
@@ -168,9 +164,9 @@ namespace MiveRel.Pages
         private void extendedPage_ItemSelected(object sender, string itemSelected, ExtendedList type)
         {
             _viewModel.UpdateDataFromExtendedList(itemSelected, type);
-            // Choosing a status (the DeliveryDateFromTime list) opens the COD item picker only
+            // Choosing a status (the Status list) opens the COD item picker only
             // when the mailer has COD items.
-            if (type == ExtendedList.DeliveryDateFromTime && _viewModel.isHaveSPC())
+            if (type == ExtendedList.Status && _viewModel.isHaveSPC())
             {
                 var selectSPCPage = new SelectCODSPC(_viewModel.GetCODDetail());
                 selectSPCPage.CompletedSelected += SelectSPC_CompletedSelected;

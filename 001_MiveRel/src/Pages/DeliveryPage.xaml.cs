@@ -1,13 +1,8 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using XLabs;
-using XLabs.Caching;
-using XLabs.Ioc;
-using XLabs.Serialization;
 using MiveRel.Portable.Models;
 using MiveRel.ViewModels;
-using MiveRel.Portable.WebApi;
 using MiveRel.Portable.Commons;
 using MiveRel.Commons;
 

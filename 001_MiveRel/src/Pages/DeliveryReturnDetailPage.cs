@@ -1,18 +1,11 @@
-using Android.Content;
 using System.Collections.Generic;
 using MiveRel.ViewModels;
 using MiveRel.Pages.Extensions;
 using Xamarin.Forms;
 using System;
-using MiveRel.Controls;
 using MiveRel.Commons;
-using MiveRel.Dependencies;
-using ZXing.Mobile;
-using MiveRel.Assets;
 using MiveRel.Portable.Commons;
 using MiveRel.Portable.Models;
-using XLabs.Forms.Controls;
-using XLabs.Enums;
 using MiveRel;
 
 namespace MiveRel.Pages
@@ -166,7 +159,7 @@ namespace MiveRel.Pages
 
         void WardStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.Wards);
+            ExpandedList(ExtendedList.Ward);
         }
 
         private async void ExpandedList(ExtendedList listType)

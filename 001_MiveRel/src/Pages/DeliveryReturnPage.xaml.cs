@@ -57,7 +57,7 @@ namespace MiveRel.Pages
 
 			// Reaching the last row appends the next batch instead of clearing.
 			if (e.Item == lastItem) {
-				this._viewModel.LoadRemaining (clear: false, isLoadMore: true);
+				this._viewModel.LoadRemaining (isRefresh: false, isLoadMore: true);
 			}
 		}
 

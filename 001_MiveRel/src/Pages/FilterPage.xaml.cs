@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 
 using MiveRel.Portable.Commons;
-using MiveRel.Portable.CustomControls;
-using MiveRel.Portable.Repositories;
 using MiveRel.ViewModels;
 using MiveRel.Commons;
 using Xamarin.Forms;
-using ZXing.Net.Mobile.Forms;
 using MiveRel.FilterControls;
 using API.Models;
 

@@ -4,16 +4,8 @@ using Xamarin.Forms;
 using MiveRel.ViewModels;
 using MiveRel.Commons;
 using MiveRel.Portable.Commons;
-#if __ANDROID__
-using ZXing.Mobile;
-using ImageCircle.Forms.Plugin.Abstractions;
-#endif
-using XLabs.Ioc;
-using XLabs.Platform.Services;
 using System.Diagnostics;
-using XLabs.Forms.Controls;
 using Lotz.Xam.Messaging;
-using Plugin.DeviceInfo;
 
 namespace MiveRel.Pages
 {

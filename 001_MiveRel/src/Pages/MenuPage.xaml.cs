@@ -1,10 +1,7 @@
 using System;
 using Xamarin.Forms;
-using XLabs.Ioc;
 using MiveRel.Portable.Commons;
 using MiveRel.ViewModels;
-using Acr.UserDialogs;
-using XLabs.Platform.Services;
 using Xamarin.Forms.Xaml;
 using System.Collections.Generic;
 

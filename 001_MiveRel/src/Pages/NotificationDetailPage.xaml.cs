@@ -1,4 +1,3 @@
-using Acr.UserDialogs;
 using API.Models;
 using System;
 using MiveRel.Commons;

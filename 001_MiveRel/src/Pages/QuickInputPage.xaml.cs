@@ -8,7 +8,6 @@ using MiveRel.Portable.Commons;
 using MiveRel.Portable;
 using MiveRel.Pages.Extensions;
 using MiveRel.Portable.Models;
-using Plugin.DeviceInfo;
 
 namespace MiveRel.Pages
 {
@@ -82,7 +81,7 @@ namespace MiveRel.Pages
 
         private void OnRefreshClick(object sender, EventArgs e)
         {
-            _viewModel.LoadQuickInputPreview(isRefreshAll: true);
+            _viewModel.LoadQuickInputPreview(isRefresh: true);
         }
 
         private void OnFilterClickInput(object sender, EventArgs e)
@@ -150,7 +149,7 @@ namespace MiveRel.Pages
 
         private void OnTapSearchButton(object sender, EventArgs args)
         {
-            _viewModel.LoadQuickInputPreview(isRefreshAll: true);
+            _viewModel.LoadQuickInputPreview(isRefresh: true);
         }
 
         private void MailerTextChanged(object sender, TextChangedEventArgs e)
@@ -215,42 +214,42 @@ namespace MiveRel.Pages
         #region SelectedListItem
         private void CustomerStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.Customer);
+            ExpandedList(ExtendedList.CUSTOMER);
         }
 
         private void ServiceTypeStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.ServiceType);
+            ExpandedList(ExtendedList.SERVICE_TYPE);
         }
 
         private void MailerTypeStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.MailerType);
+            ExpandedList(ExtendedList.MAILER_TYPE);
         }
 
         private void CODTypeStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.CODType);
+            ExpandedList(ExtendedList.COD_TYPE);
         }
 
         private void PostOfficeReceiveStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.PostOfficeReceive);
+            ExpandedList(ExtendedList.POSTOFFICE_RECEIVE);
         }
 
         private void DistrictStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.District);
+            ExpandedList(ExtendedList.DISTRICT);
         }
 
         private void WardStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.Ward);
+            ExpandedList(ExtendedList.WARD);
         }
 
         private void CashPaymentStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.CashPayment);
+            ExpandedList(ExtendedList.CASH_PAYMENT_TYPE);
         }
 
         private async void AddServicePage_CompletedSelected(object sender, MailerServiceModel data)

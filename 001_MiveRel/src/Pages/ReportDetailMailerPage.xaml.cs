@@ -4,7 +4,6 @@ using API.Models;
 using MiveRel.Commons;
 using MiveRel.ViewModels;
 using MiveRel.Pages.Extensions;
-using Plugin.DeviceInfo;
 using MiveRel.Portable.Commons;
 
 

@@ -7,17 +7,10 @@ using MiveRel.Portable;
 using MiveRel.Portable.Commons;
 using MiveRel.ViewModels;
 using API.Models;
-using MiveRel.Portable.Services;
-using API.Resources;
 using System.Net.NetworkInformation;
 using MiveRel.Pages.Extensions;
 using MiveRel.Commons;
 using API;
-using Plugin.DeviceInfo;
-using Acr.DeviceInfo;
-using Acr.UserDialogs;
-using MiveRel.Utilities;
-using XLabs.Ioc;
 using System.Timers;
 using System.Runtime.CompilerServices;
 

@@ -5,12 +5,8 @@ using Xamarin.Forms.Xaml;
 using MiveRel.Portable;
 using MiveRel.Portable.Commons;
 using MiveRel.ViewModels;
-using MiveRel.Portable.Services;
-using API.Resources;
 using API.Models;
 using MiveRel.Pages.Extensions;
-using MiveRel.Binding.Converter;
-using MiveRel.Utilities;
 using MiveRel.Commons;
 
 namespace MiveRel.Pages

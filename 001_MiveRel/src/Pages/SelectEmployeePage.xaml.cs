@@ -4,11 +4,8 @@ using Xamarin.Forms.Xaml;
 using MiveRel.Portable;
 using MiveRel.Portable.Commons;
 using MiveRel.ViewModels;
-using MiveRel.Portable.Services;
-using API.Resources;
 using API.Models;
 using MiveRel.Pages.Extensions;
-using MiveRel.Utilities;
 using MiveRel.Commons;
 using MiveRel.Portable.Models;
 
@@ -85,7 +82,7 @@ namespace MiveRel.Pages
 
      {
 
-      ExpandedList(ExtendedList.PostOffice);
+      ExpandedList(ExtendedList.PostOfficeReceive);
 
       
 
@@ -93,7 +90,7 @@ namespace MiveRel.Pages
      void EmployeeStackLayout_Tapped(object sender, System.EventArgs e)
      {
 
-      ExpandedList(ExtendedList.Employee);
+      ExpandedList(ExtendedList.EmployeeList);
 
 
      }

@@ -1,6 +1,5 @@
 using System;
 using MiveRel.Commons;
-using MiveRel.DataService;
 using MiveRel.Pages.Extensions;
 using MiveRel.Portable.Commons;
 using MiveRel.Portable.Models;
@@ -77,12 +76,12 @@ namespace MiveRel.Pages
 
         private void ProvincesStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.Province);
+            ExpandedList(ExtendedList.ProvinceType);
         }
 
         private void PostOfficeStackLayout_Tapped(object sender, EventArgs e)
         {
-            ExpandedList(ExtendedList.PostOffice);
+            ExpandedList(ExtendedList.PostOfficeReceive);
         }
 
         private async void ExpandedList(ExtendedList listType)

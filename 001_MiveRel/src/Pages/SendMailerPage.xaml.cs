@@ -1,7 +1,5 @@
 using System;
 using MiveRel.Commons;
-using MiveRel.CustomControls;
-using MiveRel.DataService;
 using MiveRel.Portable.Commons;
 using MiveRel.ViewModels;
 using Xamarin.Forms;
@@ -38,7 +36,7 @@ namespace MiveRel.Pages
 
         private void OnRefreshClick(object sender, EventArgs e)
         {
-            _viewModel.LoadSendMailerPreview(silent: true);
+            _viewModel.LoadSendMailerPreview(isRefresh: true);
         }
 
         private void Selected_ItemTapped(object sender, ItemTappedEventArgs e)
@@ -102,12 +100,12 @@ namespace MiveRel.Pages
 
             // A non-empty result is shown as an error, but the list is refreshed either way.
             if (!string.IsNullOrEmpty(message)) CommonHelper.ShowMessage(GlobalParameter.ERROR_CAPTION_STRING, message, this);
-            _viewModel.LoadSendMailerPreview(silent: true);
+            _viewModel.LoadSendMailerPreview(isRefresh: true);
         }
 
         private void OnTapSearchButton(object sender, EventArgs args)
         {
-            _viewModel.LoadSendMailerPreview(silent: true);
+            _viewModel.LoadSendMailerPreview(isRefresh: true);
         }
 
         private void PreviewList_ItemAppearing(object sender, ItemVisibilityEventArgs e)

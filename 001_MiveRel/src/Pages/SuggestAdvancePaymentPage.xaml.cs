@@ -1,7 +1,5 @@
 using System;
 using MiveRel.Commons;
-using MiveRel.CustomControls;
-using MiveRel.DataService;
 using MiveRel.Portable.Commons;
 using MiveRel.ViewModels;
 using Xamarin.Forms;
@@ -43,12 +41,12 @@ namespace MiveRel.Pages
         }
         private void OnTapSearchButton(object sender, EventArgs args)
         {
-            _viewModel.LoadMELNOTIXPreview(silent: true);
+            _viewModel.LoadMELNOTIXPreview(isRefresh: true);
         }
 
         private void OnRefreshClick(object sender, EventArgs e)
         {
-            _viewModel.LoadMELNOTIXPreview(silent: true);
+            _viewModel.LoadMELNOTIXPreview(isRefresh: true);
         }
 
         private void PreviewList_ItemAppearing(object sender, ItemVisibilityEventArgs e)

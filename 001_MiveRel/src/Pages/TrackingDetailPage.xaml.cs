@@ -1,10 +1,4 @@
 using System;
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
 using MiveRel.Commons;
 using MiveRel.Portable.Commons;
 using MiveRel.ViewModels;
@@ -37,7 +31,7 @@ namespace MiveRel.Pages
         /// </summary>
         private void Webview_Navigated(object sender, WebNavigatedEventArgs e)
         {
-            CommonHelper.HideLoadingPopup(null);
+            CommonHelper.HideLoadingPopup();
         }
 
         /// <summary>

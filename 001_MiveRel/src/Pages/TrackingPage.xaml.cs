@@ -4,9 +4,6 @@ using MiveRel.Commons;
 using MiveRel.Portable.Commons;
 using MiveRel.ViewModels;
 using Xamarin.Forms;
-using XLabs.Ioc;
-using ZXing;
-using ZXing.Mobile;
 
 namespace MiveRel.Pages
 {

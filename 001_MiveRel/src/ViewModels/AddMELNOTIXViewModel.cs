@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using API.Models;
-using Lotz.Commons;
-using Lotz.Mvvm;
 using MiveRel.Commons;
 using MiveRel.Portable.Commons;
 using MiveRel.Portable.Models;

@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using Xamarin.Forms;
 
 using API.Models;
-using Lotz.Commons;
 using MiveRel.Portable.Commons;
 using MiveRel.Commons;
 

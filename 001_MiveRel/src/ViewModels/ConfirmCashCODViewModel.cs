@@ -1,6 +1,5 @@
 using API;
 using API.Models;
-using PCLStorage;
 using System;
 using System.Collections.Generic;
 using System.IO;

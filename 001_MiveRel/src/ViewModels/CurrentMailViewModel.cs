@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using MiveRel.Portable.Commons;
 using MiveRel.Commons;
 using Xamarin.Forms;
-using MiveRel.Portable.ViewModels;
 
 namespace MiveRel.ViewModels
 {

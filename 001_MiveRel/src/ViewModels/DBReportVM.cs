@@ -4,10 +4,8 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using MiveRel.Portable.Commons;
 using MiveRel.Commons;
-using Acr.UserDialogs;
 
 using Xamarin.Forms;
-using MiveRel.ResourcesVN;
 
 namespace MiveRel.ViewModels
 {

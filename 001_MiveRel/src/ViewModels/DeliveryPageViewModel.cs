@@ -40,7 +40,7 @@ namespace MiveRel.ViewModels
                 if (value)
                     CommonHelper.ShowLoadingPopup("Đang tải...");
                 else
-                    CommonHelper.HideLoadingPopup(null);
+                    CommonHelper.HideLoadingPopup();
 
                 SetProperty(ref _isBusy, value);
             }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PCLStorage;
 using MiveRel.Portable.Commons;
 using Xamarin.Forms;
 

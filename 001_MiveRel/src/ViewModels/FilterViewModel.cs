@@ -2,7 +2,6 @@ using API.Models;
 using System;
 using System.Threading.Tasks;
 using MiveRel.Commons;
-using MiveRel.ViewModels.Base;
 
 namespace MiveRel.ViewModels
 {

@@ -1,13 +1,8 @@
 using API.Models;
-using CSLib.Net;
-using CSLib.Net.Models;
-using Syncfusion.Data;
-using Syncfusion.SfDataGrid.XForms;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using MiveRel.Commons;
-using MiveRel.DataContracts;
 using MiveRel.Portable.Commons;
 using MiveRel.Portable.Models;
 using Xamarin.Forms;
@@ -65,7 +60,7 @@ namespace MiveRel.ViewModels
 				}
 				else
 				{
-					MiveRel.Commons.CommonHelper.HideLoadingPopup(null);
+					MiveRel.Commons.CommonHelper.HideLoadingPopup();
 				}
                 this.SetProperty(ref this._isBusy, value);
             }

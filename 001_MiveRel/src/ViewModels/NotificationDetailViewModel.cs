@@ -3,7 +3,6 @@ using API.Models;
 using System.Collections.ObjectModel;
 using MiveRel.Commons;
 using MiveRel.Portable.Commons;
-using MiveRel.Portable.Services;
 using Xamarin.Forms;
 
 namespace MiveRel.ViewModels

@@ -1,4 +1,3 @@
-using XLabs.Ioc;
 using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
@@ -6,7 +5,6 @@ using MiveRel.Portable.Commons;
 using Xamarin.Forms;
 using System.Linq;
 using MiveRel.Commons;
-using ZXing;
 using System;
 using MiveRel.Portable.Models;
 using System.Threading.Tasks;

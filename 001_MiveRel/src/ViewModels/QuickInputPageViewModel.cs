@@ -1,19 +1,13 @@
-using Acr.UserDialogs;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Xamarin.Forms;
 using MiveRel.Commons;
-using MiveRel.Portable.Services;
-using MiveRel.Helper;
-using MiveRel.Portable.Exceptions;
 using System.Threading.Tasks;
 using MiveRel.Portable.Commons;
 using MiveRel.Portable;
 using API.Models;
-using Lotz.Xam.Messaging.Abstractions;
-using Lotz.Xam.Messaging;
 
 namespace MiveRel.ViewModels
 {

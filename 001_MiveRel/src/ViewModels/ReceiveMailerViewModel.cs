@@ -34,7 +34,7 @@ namespace MiveRel.ViewModels
                 if (value)
                     CommonHelper.ShowLoadingPopup("Đang tải...");
                 else
-                    CommonHelper.HideLoadingPopup(null);
+                    CommonHelper.HideLoadingPopup();
                 this.SetProperty(ref _isBusy, value);
             }
         }
@@ -168,7 +168,7 @@ namespace MiveRel.ViewModels
 
             if (messageIds.Count > 0)
             {
-                if (type == ReceiveMailerType.Province)
+                if (type == ReceiveMailerType.RECEIVE_AND_WRITING_DISTRIBUTION_BOOK)
                 {
                     DataResponse<string> dataResult = await App.Controller.ReceiveMailerAndDeliveryToProvinceAsync(messageIds, employeeId);
                     if (!dataResult.IsError)

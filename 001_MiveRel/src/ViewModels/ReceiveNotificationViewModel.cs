@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using MiveRel.Commons;
 using MiveRel.Portable.Commons;
 using Xamarin.Forms;
-using MiveRel.Portable.Services;
 using System.Linq;
 using System;
 

@@ -8,10 +8,7 @@ using System.Threading.Tasks;
 using MiveRel.Commons;
 using MiveRel.Portable.Commons;
 using MiveRel.Portable.Models;
-using MiveRel.Portable.Services;
-using MiveRel.Services;
 using Xamarin.Forms;
-using ZXing;
 using ZXing.Mobile;
 namespace MiveRel.ViewModels {
     /// <summary>

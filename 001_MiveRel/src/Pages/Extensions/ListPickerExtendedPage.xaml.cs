@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using MiveRel.Portable.Commons;
 using MiveRel.Portable.Models;
-using MiveRel.Portable.Services;
 using MiveRel.ViewModels;
 using Xamarin.Forms;
 
