@@ -1,9 +1,10 @@
-// Stand-in for Android.App (Mono.Android): activities with OnCreate, activity results and Finish,
-// the application, services, Result and the Activity attribute. The system's side is AndroidSystem.
+// Stand-in for Android.App (Mono.Android): activities with OnCreate, a content view, the back
+// button, activity results and Finish, the application, services, Result and the Activity attribute. The system's side is AndroidSystem.
 using System;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
+using Android.Views;
 
 namespace Android.App
 {
@@ -50,6 +51,8 @@ namespace Android.App
             get { return AndroidSystem.Application; }
         }
 
+        internal View ContentView { get; private set; }
+
         protected virtual void OnCreate(Bundle savedInstanceState)
         {
         }
@@ -65,6 +68,19 @@ namespace Android.App
         public void StartActivityForResult(Intent intent, int requestCode)
         {
             AndroidSystem.Post(() => AndroidSystem.Launch(intent, this, requestCode));
+        }
+
+        public void SetContentView(View view)
+        {
+            ContentView = view;
+        }
+
+        /// <summary>
+        /// The back button: the activity finishes with the result it has (Canceled unless set).
+        /// </summary>
+        public virtual void OnBackPressed()
+        {
+            Finish();
         }
 
         public void SetResult(Result resultCode)

@@ -1,5 +1,5 @@
-// Stand-in for Android.Content and Android.Content.PM (Mono.Android): Context, Intent with string
-// extras, BroadcastReceiver, shared preferences kept in a file per name
+// Stand-in for Android.Content and Android.Content.PM (Mono.Android): Context (with its package name
+// and the notification service), Intent with string extras, BroadcastReceiver, shared preferences kept in a file per name
 // (DeviceSettings.DataFolder/shared_prefs/NAME.json), FileCreationMode and ScreenOrientation.
 using System;
 using System.Collections.Generic;
@@ -18,6 +18,26 @@ namespace Android.Content
 
     public abstract class Context
     {
+        public const string NotificationService = "notification";
+
+        public string PackageName
+        {
+            get { return "com.mive.rel"; }
+        }
+
+        public Context ApplicationContext
+        {
+            get { return AndroidSystem.Application; }
+        }
+
+        /// <summary>
+        /// The notification manager for NotificationService; null for a service this phone lacks.
+        /// </summary>
+        public object GetSystemService(string name)
+        {
+            return name == NotificationService ? AndroidSystem.NotificationManager : null;
+        }
+
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode)
         {
             return new SharedPreferences(name);

@@ -1,15 +1,19 @@
 // Stand-in for the Android system itself (not an API the app calls): the main thread with its
-// message queue, the activity stack, activity results, and the driver used by Program and tests.
+// message queue, the activity stack, activity results, the status bar, the speaker, the phone's
+// Documents folder, and the driver used by Program and tests.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.Runtime;
+using Android.Views;
+using Android.Widget;
 
 namespace Android.App
 {
@@ -27,6 +31,8 @@ namespace Android.App
 
         static AndroidSystem()
         {
+            // A phone has its Documents folder (SpecialFolder.Personal is "" on Linux without it).
+            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
             _mainThread = new Thread(Loop) { IsBackground = true, Name = "main" };
             _mainThread.Start();
         }
@@ -48,6 +54,24 @@ namespace Android.App
         /// on a phone, the app would have crashed.
         /// </summary>
         public static ConcurrentQueue<Exception> Crashes { get; } = new ConcurrentQueue<Exception>();
+
+        /// <summary>
+        /// The status bar's manager (Context.NotificationService); CancelAll clears it.
+        /// </summary>
+        public static NotificationManager NotificationManager { get; } = new NotificationManager();
+
+        /// <summary>
+        /// The notifications in the status bar, one per id.
+        /// </summary>
+        public static IReadOnlyList<Notification> Notifications
+        {
+            get { return NotificationManager.Shown; }
+        }
+
+        /// <summary>
+        /// The names of the sounds played, in order.
+        /// </summary>
+        public static ConcurrentQueue<string> Sounds { get; } = new ConcurrentQueue<string>();
 
         public static bool IsMainThread
         {
@@ -112,6 +136,18 @@ namespace Android.App
         }
 
         /// <summary>
+        /// Taps the button with that text in the top activity's content view (throws if there is
+        /// none); the click runs on the main thread after the work queued before it. Call WaitIdle
+        /// afterwards.
+        /// </summary>
+        public static void Click(string text)
+        {
+            Button button = Invoke(() => Find(Top?.ContentView, text))
+                ?? throw new InvalidOperationException("No button \"" + text + "\" on " + Top?.GetType().Name + ".");
+            Post(() => button.PerformClick());
+        }
+
+        /// <summary>
         /// Waits until the main thread and the app's background work have been idle for a moment.
         /// </summary>
         public static void WaitIdle(int timeoutMilliseconds = 30000)
@@ -171,6 +207,13 @@ namespace Android.App
             Console.WriteLine("[android] finish " + activity.GetType().Name + " (" + activity.ResultCode + ")");
             if (activity.Caller != null)
                 Post(() => activity.Caller.PerformActivityResult(activity.RequestCode, activity.ResultCode, activity.ResultData));
+        }
+
+        private static Button Find(View view, string text)
+        {
+            if (view is Button button && button.Text == text)
+                return button;
+            return view?.Children.Select(child => Find(child, text)).FirstOrDefault(found => found != null);
         }
 
         private static void Loop()

@@ -4,7 +4,8 @@
 // the chain of pages on top (top modal or main page, down through flyout, navigation and tabbed
 // pages). After each piece of main-thread work, each page that came on screen gets
 // IsPlatformEnabled and Appearing, each page that left gets Disappearing. Alerts and action sheets
-// are printed, logged in Alerts and answered from Answers (cancel when it is empty).
+// are printed, logged in Alerts and answered from Answers (cancel when it is empty). The isolated
+// storage (UriImageSource's cache) is the isolated-storage folder of DeviceSettings.DataFolder.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -18,6 +19,7 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using Stubs;
 using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms
@@ -223,7 +225,7 @@ namespace Xamarin.Forms
 
             public IIsolatedStorageFile GetUserStoreForApplication()
             {
-                throw new NotSupportedException("No isolated storage here.");
+                return new IsolatedStorage();
             }
 
             public void OpenUriAction(Uri uri)
@@ -268,6 +270,48 @@ namespace Xamarin.Forms
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
             {
                 return new SizeRequest();
+            }
+        }
+
+        /// <summary>
+        /// Paths are relative to the isolated-storage folder of the current data folder.
+        /// </summary>
+        private class IsolatedStorage : IIsolatedStorageFile
+        {
+            public Task CreateDirectoryAsync(string path)
+            {
+                Directory.CreateDirectory(Full(path));
+                return Task.CompletedTask;
+            }
+
+            public Task<bool> GetDirectoryExistsAsync(string path)
+            {
+                return Task.FromResult(Directory.Exists(Full(path)));
+            }
+
+            public Task<bool> GetFileExistsAsync(string path)
+            {
+                return Task.FromResult(File.Exists(Full(path)));
+            }
+
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path)
+            {
+                return Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+            }
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access)
+            {
+                return Task.FromResult<Stream>(new FileStream(Full(path), mode, access));
+            }
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+            {
+                return Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+            }
+
+            private static string Full(string path)
+            {
+                return Path.Combine(DeviceSettings.DataFolder, "isolated-storage", path);
             }
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the phone itself: what its sensors, camera and storage hold. Tests and Program set
-// these; the stand-ins of XLabs, ZXing.Mobile, PCLStorage, Plugin.DeviceInfo, Lotz.Xam.Messaging
+// these; the stand-ins of XLabs, ZXing.Mobile, SignaturePad, PCLStorage, Plugin.DeviceInfo, Lotz.Xam.Messaging
 // and Android's shared preferences read them.
 using System;
 using System.IO;
@@ -55,5 +55,10 @@ namespace Stubs
         /// The barcode in front of the camera when scanning; null means the scan is cancelled.
         /// </summary>
         public static string ScannedCode { get; set; }
+
+        /// <summary>
+        /// The image file of what the user draws on the signature pad; null means nothing is drawn.
+        /// </summary>
+        public static string Signature { get; set; }
     }
 }
