@@ -355,11 +355,12 @@ namespace MiveRel.Server
             #endregion
 
             #region Delivery and COD
+            // Still to deliver or to return: a delivered (6) or returned (7) parcel leaves the list.
             Get(G.GET_REMAINING_DELIVERY_URL, r =>
             {
                 var (from, to) = r.Range();
                 return r.Page(s.DeliveryBook(s.Me).Where(p => Store.InDays(p.DocumentDate, from, to) && s.Matches(p, r.Q("txtsearch"))
-                    && (r.Q("deliverystatus").Length == 0 || p.Status == r.Q("deliverystatus")))
+                    && (r.Q("deliverystatus").Length == 0 ? p.Status != "6" && p.Status != "7" : p.Status == r.Q("deliverystatus")))
                     .OrderByDescending(p => p.DocumentDate).Select(p => (RemainingDeliveryDataContract)s.Delivery(p, new RemainingDeliveryDataContract())));
             });
             Get(G.GET_ACCEPTED_MAILER_URL, r =>
@@ -580,7 +581,8 @@ namespace MiveRel.Server
                         s.Advances.Add(new Advance { DocumentID = s.NextId("TU"), DocumentDate = DateTime.Now, UserID = a.UserID, TotalAmt = a.TotalAmt, Description = a.Description });
                     }
                 }
-                return Done(status == "YES" ? $"Đã duyệt {requests.Count} đề nghị tạm ứng" : $"Đã từ chối {requests.Count} đề nghị tạm ứng");
+                // The app shows Data as what went wrong: all went through, so it is empty.
+                return new Reply(string.Empty, status == "YES" ? $"Đã duyệt {requests.Count} đề nghị tạm ứng" : $"Đã từ chối {requests.Count} đề nghị tạm ứng");
             });
             #endregion
 

@@ -63,6 +63,8 @@ namespace MiveRel.Server
                 foreach (var item in cod)
                 {
                     item.MailerID = m.MailerID;
+                    // The app's COD form (AddMailerCODViewModel.CreateCOD) sends the goods value as the adjusted one.
+                    item.DeclareValue = item.DeclareValue > 0 ? item.DeclareValue : item.DeclareValueAdjust;
                     item.CODPercent = item.CODPercent > 0 ? item.CODPercent : Fees.CODPercent;
                     item.CODFee = Percent(item.DeclareValue, item.CODPercent);
                 }
@@ -338,8 +340,8 @@ namespace MiveRel.Server
 
         /// <summary>
         /// Records a delivery attempt of a parcel in the user's book. Delivered needs the receiver's
-        /// name and collects the COD; any other outcome needs a reason. A return ends it as returned
-        /// (its chosen status may be any or none).
+        /// name and collects the COD; any other outcome needs a reason. The address sent becomes the
+        /// receiver's. A return ends it as returned (its chosen status may be any or none).
         /// </summary>
         public string CompleteDelivery(DeliveryModel d, bool isReturn)
         {
@@ -358,9 +360,19 @@ namespace MiveRel.Server
             p.Picture = d.Picture ?? p.Picture;
             p.SignPicture = d.SignPicture ?? p.SignPicture;
             p.DeliveryDate = DateTime.Now;
+            if (!string.IsNullOrEmpty(d.ReceiveProvinceID))
+            {
+                (p.Mailer.ReceiveProvinceID, p.Mailer.ReceiveDistrictID, p.Mailer.ReceiveWardID, p.Mailer.DetailAddress) = (d.ReceiveProvinceID, d.ReceiveDistrictID, d.ReceiveWardID, d.DetailAddress);
+            }
             if (status == "6")
             {
-                p.Mailer.TotalReceipt = d.TotalReceipt > 0 ? d.TotalReceipt : p.Mailer.CODAmount;
+                // With co-inspection (a service marked IsSPC) the customer keeps only the COD items he took and pays for those.
+                var spc = p.MailerService.Any(m => Services.Any(x => x.ServiceID == m.ServiceID && x.IsSPC)) && d.MailerCODDetail?.Count == p.MailerCODDetail.Count;
+                for (int i = 0; spc && i < p.MailerCODDetail.Count; i++)
+                {
+                    p.MailerCODDetail[i].IsCustomerSelected = d.MailerCODDetail[i].IsCustomerSelected;
+                }
+                p.Mailer.TotalReceipt = d.TotalReceipt > 0 ? d.TotalReceipt : spc ? p.MailerCODDetail.Where(c => c.IsCustomerSelected).Sum(c => c.DeclareValue) : p.Mailer.CODAmount;
             }
             p.Attempts.Add(new MailerDeliveryDetailInfoModel
             {
@@ -387,6 +399,7 @@ namespace MiveRel.Server
             {
                 p.CODConfirmed = true;
                 p.CODReceiptBy = accountant.UserId;
+                p.CODSignPicture = receipt.SignPicture;
                 total += p.Mailer.TotalReceipt;
                 p.History.Add(HistoryLine(p.Status, p.Mailer.CurrentPostOfficeID, DateTime.Now, $"Nộp tiền COD cho {accountant.Fullname}"));
             }, "Đã nộp tiền COD {0} bưu phẩm");

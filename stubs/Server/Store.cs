@@ -92,6 +92,7 @@ namespace MiveRel.Server
         public string SignPicture { get; set; }
         public bool CODConfirmed { get; set; }
         public string CODReceiptBy { get; set; }
+        public string CODSignPicture { get; set; }
         public List<MailerServiceModel> MailerService { get; set; } = new List<MailerServiceModel>();
         public List<MailerCODModel> MailerCOD { get; set; } = new List<MailerCODModel>();
         public List<MailerCODDetailModel> MailerCODDetail { get; set; } = new List<MailerCODDetailModel>();

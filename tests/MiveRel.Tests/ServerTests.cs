@@ -120,8 +120,7 @@ namespace MiveRel.Tests
             Assert.True(acceptedTwice.IsError);
             Assert.Equal(GlobalParameter.REQUIRE_DELEVERY_TO_STRING, noReceiver.Message);
             Assert.False(completed.IsError, completed.Message);
-            var row = after.Single(d => d.MailerID == "MV00000010");
-            Assert.Equal(("6", true, false), (row.StatusID, row.IsAccepted, row.IsEditAble));
+            Assert.DoesNotContain(after, d => d.MailerID == "MV00000010");
             Assert.Equal(350000m, cod.Single(c => c.MailerID == "MV00000010").TotalReceipt);
             Assert.Equal((2, 850000m), (count.Count, count.CODAmount));
         }

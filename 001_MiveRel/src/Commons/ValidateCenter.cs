@@ -20,13 +20,12 @@ namespace MiveRel.Commons
     public static class ValidateCenter
     {
         /// <summary>
-        /// A mailer number holds only A-Z and 0-9: the typed text comes back upper-cased, or the
-        /// previous text when it holds anything else.
+        /// A mailer number is written in capitals: the typed text comes back upper-cased. A character
+        /// other than A-Z and 0-9 stays on screen, and ValidateQuickInputAsync reports it.
         /// </summary>
         public static string ValidateMailerId(string newText, string oldText)
         {
-            var text = newText.ToUpperInvariant();
-            return Regex.IsMatch(text, "^[A-Z0-9]*$") ? text : oldText;
+            return newText.ToUpperInvariant();
         }
 
         /// <summary>
@@ -41,7 +40,7 @@ namespace MiveRel.Commons
             {
                 result.Message = GlobalParameter.MAILER_NO_NULL_MESSAGE_STRING;
             }
-            else if (ValidateMailerId(input.MailerId, null) != input.MailerId)
+            else if (!Regex.IsMatch(input.MailerId, "^[A-Z0-9]*$"))
             {
                 result.Message = GlobalParameter.MAILER_WRONG_FORMAT_MESSAGE_STRING;
             }

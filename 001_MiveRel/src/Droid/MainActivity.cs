@@ -87,6 +87,7 @@ namespace MiveRel.Droid
                     // overload handles it.
                     MessagingCenter.Subscribe<DeliveryDetailPage, NativeNavigationArgs>(this, "MiveRel.NativeNavigationMessage", HandleNativeNavigationMessage);
                     MessagingCenter.Subscribe<ConfirmCashCODPage, NativeNavigationArgs>(this, "MiveRel.NativeNavigationMessage", HandleNativeNavigationMessage);
+                    MessagingCenter.Subscribe<DeliveryReturnDetailPage, NativeNavigationArgs>(this, "MiveRel.NativeNavigationMessage", HandleNativeNavigationMessage);
                 }
                 catch(Exception e)
                 {
@@ -135,6 +136,7 @@ namespace MiveRel.Droid
                     LoadApplication(new App(App.MENUS));
                     MessagingCenter.Subscribe<DeliveryDetailPage, NativeNavigationArgs>(this, "MiveRel.NativeNavigationMessage", HandleNativeNavigationMessage);
                     MessagingCenter.Subscribe<ConfirmCashCODPage, NativeNavigationArgs>(this, "MiveRel.NativeNavigationMessage", HandleNativeNavigationMessage);
+                    MessagingCenter.Subscribe<DeliveryReturnDetailPage, NativeNavigationArgs>(this, "MiveRel.NativeNavigationMessage", HandleNativeNavigationMessage);
                     
                 }
                 catch (Exception e)
@@ -171,6 +173,19 @@ namespace MiveRel.Droid
             StartActivityForResult(intent, 1);
         }
 
+        public DeliveryReturnDetailPage CurrentDeliveryReturnDetailPage { get; set; }
+
+        /// <summary>
+        /// Request code 2 marks the delivery return page.
+        /// </summary>
+        void HandleNativeNavigationMessage(DeliveryReturnDetailPage sender, NativeNavigationArgs args)
+        {
+            CurrentDeliveryReturnDetailPage = sender;
+            var intent = new Intent(this, typeof(SPActivity));
+            intent.PutExtra("ImagePath", args.imagePath);
+            StartActivityForResult(intent, 2);
+        }
+
         /// <summary>
         /// Only Result.Ok refreshes a page, so a cancelled capture leaves it unchanged. A page is
         /// refreshed only when its request code matches and it has been stored.
@@ -186,6 +201,10 @@ namespace MiveRel.Droid
                 if (requestCode == 1 && CurrentConfirmCashCODPage != null)
                 {
                     this.CurrentConfirmCashCODPage.DisplaySignedPictureAndroid();
+                }
+                if (requestCode == 2 && CurrentDeliveryReturnDetailPage != null)
+                {
+                    this.CurrentDeliveryReturnDetailPage.DisplaySignedPictureAndroid();
                 }
 
             }

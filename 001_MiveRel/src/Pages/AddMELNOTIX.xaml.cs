@@ -131,6 +131,8 @@ namespace MiveRel.Pages
                 // The reason is checked last, so amount and description errors show first.
                 if (!string.IsNullOrEmpty(_viewModel.PRTypeID))
                 {
+                    _viewModel.TotalAmt = inputValue;
+                    _viewModel.Description = content;
                     _viewModel.CreateAGAP();
                 }
                 else

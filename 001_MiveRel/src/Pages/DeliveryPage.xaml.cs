@@ -37,7 +37,7 @@ namespace MiveRel.Pages
         protected override void OnAppearing()
         {
             // This runs on every appearance, including returning from pushed pages.
-            _viewModel.LoadRemaining(false, false);
+            _viewModel.LoadRemaining(true, false);
             base.OnAppearing();
         }
 

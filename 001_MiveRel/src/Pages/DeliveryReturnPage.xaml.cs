@@ -36,7 +36,7 @@ namespace MiveRel.Pages
 		{
 			// Runs on every appearance, including returning from a detail page, so the list
 			// reflects changes made there.
-			this._viewModel.LoadRemaining ();
+			this._viewModel.LoadRemaining (true);
 
 			base.OnAppearing ();
 		}

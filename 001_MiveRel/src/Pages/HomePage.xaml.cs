@@ -240,13 +240,13 @@ namespace MiveRel.Pages
                         // list. Every other summary key opens the quick input list.
                         if (itemModel.GroupKey == "DeliveryCount")
                         {
-                            // GroupKey is emptied on the tile's own bound item before it is passed
-                            // on, so the list page receives no group key for summary tiles.
-                            itemModel.GroupKey = string.Empty;
+                            // GroupKey is emptied on a copy of the tile's item, so the list page
+                            // receives no group key and the tile keeps its own for the next tap.
+                            itemModel = new ItemInfo { GroupType = itemModel.GroupType, GroupName = itemModel.GroupName, Name = itemModel.Name, Value = itemModel.Value, DashboardSecction = itemModel.DashboardSecction };
                             await ProcessNavigateToList(itemModel, false);
                             break;
                         }
-                        itemModel.GroupKey = string.Empty;
+                        itemModel = new ItemInfo { GroupType = itemModel.GroupType, GroupName = itemModel.GroupName, Name = itemModel.Name, Value = itemModel.Value, DashboardSecction = itemModel.DashboardSecction };
                         await ProcessNavigateToList(itemModel, true);
                         break;
                     // Both input sections, count and amount, open the quick input list with the

@@ -41,7 +41,7 @@ namespace MiveRel.Pages
                 var loginPage = this.Navigation.ModalStack.FirstOrDefault(o => o.Title == GlobalParameter.LOGIN_TITLE);
                 if (loginPage != null)
                 {
-                    Process.GetCurrentProcess().CloseMainWindow();
+                    DependencyService.Get<IClosed>().CloseApp();
                 }
             }
         }

@@ -217,7 +217,7 @@ namespace MiveRel.Pages
             var item = sender as Grid;
             var data = item.BindingContext as MailerServiceModel;
 
-            _viewModel.Input.DeleteMailerService(data.MailerID);
+            _viewModel.Input.DeleteMailerService(data);
         }
 
         private void SelectedItemMailerCOD_Tapped(object sender, EventArgs e)
@@ -225,7 +225,7 @@ namespace MiveRel.Pages
             var item = sender as Grid;
             var data = item.BindingContext as MailerCODModel;
 
-            _viewModel.Input.DeleteMailerCOD(data.MailerID);
+            _viewModel.Input.DeleteMailerCOD(data);
         }
 
         private void SelectedItemMailerCODDetail_Tapped(object sender, EventArgs e)
@@ -241,7 +241,7 @@ namespace MiveRel.Pages
             var item = sender as Grid;
             var data = item.BindingContext as MailerForwardModel;
 
-            _viewModel.Input.DeleteMailerForward(data.MailerID);
+            _viewModel.Input.DeleteMailerForward(data);
         }
 
         private void SelectedItem_EditTapped(object sender, EventArgs e)

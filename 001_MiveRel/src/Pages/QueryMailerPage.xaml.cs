@@ -16,8 +16,8 @@ namespace MiveRel.Pages
 		private async void OnTapSearchButton(object sender, EventArgs args) {
 			await _viewModel.Search();
 		}
-		private async void OnTapClearButton(object sender, EventArgs args) {
-			await DisplayAlert("dsad", "dsad","ok");
+		private void OnTapClearButton(object sender, EventArgs args) {
+			_viewModel.KeyWord = txtSearch.Text = string.Empty;
 		}
 		private async void Search_SearchButtonPressed(object sender, EventArgs e)
 		{

@@ -90,7 +90,8 @@ namespace MiveRel.Pages
 
         private async void CreateSP()
         {
-            await _viewModel.DeliveryMailerAsync(CenterController.UserLogin.CURRENT_EMPLOYEE_ID);
+            var result = await _viewModel.DeliveryMailerAsync(CenterController.UserLogin.CURRENT_EMPLOYEE_ID);
+            CommonHelper.ShowMessage(GlobalParameter.NOTIFY_CAPTION_STRING, result, this);
             // Reloads the whole list only after the dispatch call has finished, so dispatched
             // entries show their new state.
             _viewModel.LoadQuickInputPreview(true);

@@ -34,8 +34,8 @@ namespace MiveRel.Pages
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // This runs each time the page shows, including on return from the employee picker, so
-            // the list reloads after every navigation back.
+            // This runs each time the page shows; the list loads on the first, and the receive
+            // reloads it on return from the employee picker.
             _viewModel.LoadData();
         }
 

@@ -132,7 +132,7 @@ namespace MiveRel.Pages
      page = new DashboardPage();
      break;
     case 10:
-     page = new MailerDetailPage();
+     page = new QueryMailerPage();
      break;
     case 11:
      page = new ReportPage();
@@ -204,10 +204,7 @@ namespace MiveRel.Pages
    {
     if (Device.OS == TargetPlatform.Android)
     {
-     // The app closes only when a modal titled ROOT_TITLE is on the modal stack; otherwise
-     // confirming does nothing.
-     if (Navigation.ModalStack.FirstOrDefault(o => o.Title == GlobalParameter.ROOT_TITLE) != null)
-      DependencyService.Get<IClosed>().CloseApp();
+     DependencyService.Get<IClosed>().CloseApp();
     }
    }
    

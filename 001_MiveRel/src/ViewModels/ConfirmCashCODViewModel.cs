@@ -139,10 +139,10 @@ namespace MiveRel.ViewModels
             // The uploaded URL is kept between attempts, so a retry after a rejected password does
             // not upload the same picture again. A failed upload leaves it empty, so the next call
             // uploads again.
-            if (string.IsNullOrEmpty(this._signingImageUrl))
+            // Without a signature file nothing is uploaded, and ValidateData reports the missing
+            // signature.
+            if (string.IsNullOrEmpty(this._signingImageUrl) && File.Exists(ImageSignPath))
             {
-                // Opens ImageSignPath directly; this needs a signature file to exist at that path
-                // before confirming.
                 _signatureStream = new FileStream(ImageSignPath, FileMode.Open);
                 this._signingImageUrl = await UploadPictureAsync(this._signatureStream);
             }

@@ -115,7 +115,8 @@ namespace MiveRel.ViewModels
         /// </summary>
         public void LoadData()
         {
-            LoadReceiveMailerPreview();
+            if (!IsLoaded)
+                LoadReceiveMailerPreview();
         }
         /// <summary>
         /// Loads the receive mailer preview.

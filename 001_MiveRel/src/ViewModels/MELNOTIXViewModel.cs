@@ -88,7 +88,7 @@ namespace MiveRel.ViewModels
 
         public void LoadData()
         {
-            LoadMELNOTIXPreview();
+            LoadMELNOTIXPreview(true);
         }
 
         /// <summary>

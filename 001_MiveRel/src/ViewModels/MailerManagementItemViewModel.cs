@@ -572,24 +572,23 @@ namespace MiveRel.ViewModels
         }
 
         /// <summary>
-        /// The page passes the row's MailerID, which every row of the parcel shares, so all of the
-        /// parcel's rows in that list are removed.
+        /// The page passes the tapped row; only that row is removed, then the parcel is repriced.
         /// </summary>
-        public async void DeleteMailerService(string mailerId)
+        public async void DeleteMailerService(MailerServiceModel service)
         {
-            RemoveWhere(MailerService, o => o.MailerID == mailerId);
+            MailerService.Remove(service);
             await CaculatorPriceAsync();
         }
 
-        public async void DeleteMailerCOD(string mailerId)
+        public async void DeleteMailerCOD(MailerCODModel cod)
         {
-            RemoveWhere(MailerCOD, o => o.MailerID == mailerId);
+            MailerCOD.Remove(cod);
             await CaculatorPriceAsync();
         }
 
-        public async void DeleteMailerForward(string mailerId)
+        public async void DeleteMailerForward(MailerForwardModel forward)
         {
-            RemoveWhere(MailerForward, o => o.MailerID == mailerId);
+            MailerForward.Remove(forward);
             await CaculatorPriceAsync();
         }
 
@@ -597,14 +596,6 @@ namespace MiveRel.ViewModels
         {
             MailerCODDetail.Remove(cod);
             await CaculatorPriceAsync();
-        }
-
-        private static void RemoveWhere<T>(ObservableCollection<T> list, Func<T, bool> predicate)
-        {
-            foreach (var item in list.Where(predicate).ToList())
-            {
-                list.Remove(item);
-            }
         }
 
         #endregion

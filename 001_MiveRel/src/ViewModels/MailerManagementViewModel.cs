@@ -154,6 +154,8 @@ namespace MiveRel.ViewModels
 
             this.IsBusy = true;
             this.IsNoItemInList = false;
+            // The period picked in the toolbar (FILTER_TYPES_VALUE) ends today; without one the last 7 days are listed.
+            this.FromDate = this.FilterType == "day" ? this.ToDate.Date : this.FilterType == "month" ? this.ToDate.AddMonths(-1) : this.FilterType == "quarter" ? this.ToDate.AddMonths(-3) : this.ToDate.AddDays(-7);
             var dataResult = await App.Controller.GetAllAcceptMailerAsync(this.FromDate, this.ToDate, this.CustomerId, this.KeyWord, this._currentPageIndex, this._pageSize);
             Device.BeginInvokeOnMainThread(() =>
             {

@@ -248,7 +248,6 @@ namespace MiveRel.ViewModels
                     else
                     {
                         result = dataResult.Message;
-                        this.ErrorNotify(this, result);
                     }
                 }
                 else

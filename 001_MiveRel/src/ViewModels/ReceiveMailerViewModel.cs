@@ -73,7 +73,8 @@ namespace MiveRel.ViewModels
 
         public void LoadData()
         {
-            this.LoadReceiveMailerPreview();
+            if (!this.IsLoaded)
+                this.LoadReceiveMailerPreview();
         }
 
         public async void LoadReceiveMailerPreview(bool isRefresh = false, bool isLoadMore = false)

@@ -107,9 +107,8 @@ namespace MiveRel.ViewModels
                 // Old offices and choice are dropped before the request, so a failed load leaves
                 // them empty rather than from the previous province.
                 _postOfficesDic.Clear();
-                // Field written directly, so no change notification is raised for the cleared
-                // office.
-                this._postOffice = string.Empty;
+                // Through the property, so the screen drops the office of the previous province.
+                this.PostOffice = string.Empty;
                 // Throws if Province is not a key of the province map; the catch reports it.
                 var dataResponse = await App.Controller.LoadPostOfficeByProvinceAsync(_provincesDic[this.Province]);
                 if (!dataResponse.IsError)

@@ -95,7 +95,10 @@ namespace MiveRel.ViewModels
 
         public void LoadData()
         {
-            LoadSendMailerPreview();
+            // Only the first appearance loads: a return from a pushed page would append the next
+            // page while the send reloads the list.
+            if (!IsLoaded)
+                LoadSendMailerPreview();
         }
 
         /// <summary>

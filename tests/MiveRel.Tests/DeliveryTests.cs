@@ -1,0 +1,244 @@
+using Android.App;
+using MiveRel.Droid;
+using MiveRel.Pages;
+using MiveRel.Pages.Extensions;
+using MiveRel.Portable.Commons;
+using MiveRel.Server;
+using MiveRel.ViewModels;
+using Stubs;
+using Xamarin.Forms;
+using Xunit;
+
+namespace MiveRel.Tests
+{
+    /// <summary>
+    /// Jobs 6 and 7: delivery and delivery return, with photo, position and signature.
+    /// phat01's delivery book: MV00000017 (forwarded by NV004, co-inspection, two COD items),
+    /// MV00000010, MV00000011, MV00000014 (one failed attempt); MV00000012/13 are delivered.
+    /// </summary>
+    public class DeliveryTests : IDisposable
+    {
+        private readonly AppDriver _app = new AppDriver();
+
+        public void Dispose()
+        {
+            _app.Dispose();
+        }
+
+        private DeliveryDetailViewModel Detail => (DeliveryDetailViewModel)_app.Top.BindingContext;
+
+        private Parcel Stored(string id) => _app.Server.Data.Find(id);
+
+        private static string Error(string message) => GlobalParameter.ERROR_CAPTION_STRING + ": " + message;
+
+        private void Open(int id)
+        {
+            _app.Login("phat01");
+            var menus = _app.Rows("MenusList", _app.Menu).Cast<MenuItemViewModel>().ToList();
+            _app.TapRow("MenusList", menus.FindIndex(m => m.Id == id), _app.Menu);
+        }
+
+        private List<string> Ids() => _app.Rows(null).Cast<DeliveryItemViewModel>().Select(r => r.MailerId).ToList();
+
+        private void OpenParcel(string id)
+        {
+            _app.TapRow(null, Ids().IndexOf(id));
+            Assert.Equal(id, Detail.MailerId);
+        }
+
+        /// <summary>
+        /// Taps the icon at the end of the parcel's row (accept, reject or forward).
+        /// </summary>
+        private void TapIcon(string id)
+        {
+            var list = _app.Find<ListView>(null);
+            var icon = AndroidSystem.Invoke(() => ((Grid)((ITemplatedItemsView<Cell>)list).TemplatedItems.OfType<ViewCell>()
+                .Single(c => ((DeliveryItemViewModel)c.BindingContext).MailerId == id).View).Children.OfType<Grid>().Single());
+            _app.Run(() => icon.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(icon));
+        }
+
+        /// <summary>
+        /// Taps the row (found by its label) and picks the item of the list that opens.
+        /// </summary>
+        private void Pick(string row, string item)
+        {
+            _app.Tap(row);
+            Assert.IsType<ListPickerExtendedPage>(_app.Top);
+            _app.TapRow(null, _app.Rows(null).Cast<string>().ToList().FindIndex(t => t.StartsWith(item)));
+            _app.WaitFor(() => !Acr.UserDialogs.UserDialogs.IsLoading);
+        }
+
+        private static string DeviceFile(string name, byte first)
+        {
+            string path = Path.Combine(DeviceSettings.DataFolder, name);
+            File.WriteAllBytes(path, new byte[] { first, 1, 2, 3 });
+            return path;
+        }
+
+        /// <summary>
+        /// The sign button, the signature screen and its save button.
+        /// </summary>
+        private byte[] Sign()
+        {
+            DeviceSettings.Signature = DeviceFile("signature.png", 0x89);
+            _app.Click("Ký nhận");
+            Assert.IsType<SPActivity>(AndroidSystem.Top);
+            AndroidSystem.Click("Lưu");
+            _app.Idle();
+            return File.ReadAllBytes(DeviceSettings.Signature);
+        }
+
+        [Fact]
+        public void Delivery_AcceptOpenPickTheItemsTakenPhotoAddressAndSign_SaveCompletesItAndItLeavesTheList()
+        {
+            Open(2);
+            Assert.Equal(new[] { "MV00000017", "MV00000010", "MV00000011", "MV00000014" }, Ids());
+            _app.Answer("Chấp nhận");
+            TapIcon("MV00000017");
+            Assert.Equal("Thông báo: Thao tác thực hiện thành công!", _app.Alerts.Last());
+            Assert.True(Stored("MV00000017").IsAccepted);
+
+            OpenParcel("MV00000017");
+            Assert.Equal(("Trịnh Thị Ngọc", "Quận 1", "8 Hai Bà Trưng"), (Detail.DeliveryTo, Detail.District, Detail.Address));
+            Pick("Trạng thái", "Đã phát");
+            Assert.IsType<SelectCODSPC>(_app.Top);
+            _app.TapRow(null, 0);
+            _app.Toolbar("Lưu");
+            DeviceSettings.CameraImage = DeviceFile("photo.jpg", 0xFF);
+            _app.Click("Chụp ảnh");
+            (DeviceSettings.Latitude, DeviceSettings.Longitude) = (10.776, 106.703);
+            _app.Click("Lấy địa chỉ");
+            Assert.Equal(("TP. Hồ Chí Minh", "Quận 1", "Phường Bến Nghé"), (Detail.Province, Detail.District, Detail.Ward));
+            var signature = Sign();
+            Assert.True(Detail.IsHasPicture && Detail.IsHasSigningImage);
+            _app.Click("Lưu");
+
+            Assert.Equal("Thông báo: Thành công", _app.Alerts.Last());
+            Assert.IsType<DeliveryPage>(_app.Top);
+            Assert.Equal(new[] { "MV00000010", "MV00000011", "MV00000014" }, Ids());
+            var p = Stored("MV00000017");
+            Assert.Equal(("6", "Trịnh Thị Ngọc", "26740", 400000m), (p.Status, p.DeliveryTo, p.Mailer.ReceiveWardID, p.Mailer.TotalReceipt));
+            Assert.Equal(new[] { true, false }, p.MailerCODDetail.Select(c => c.IsCustomerSelected));
+            Assert.Equal(File.ReadAllBytes(DeviceSettings.CameraImage), _app.Server.Data.Files[p.Picture]);
+            Assert.Equal(signature, _app.Server.Data.Files[p.SignPicture]);
+        }
+
+        [Fact]
+        public void DeliveryReturn_ConfirmTheSecondAttemptAndSign_TheServerRecordsTheReturn()
+        {
+            Open(19);
+            Assert.IsType<DeliveryReturnPage>(_app.Top);
+            OpenParcel("MV00000014");
+            Assert.Single(Detail.DeliveryInfo);
+            Pick("Trạng thái", "Đã phát");
+            _app.Type("Người nhận", "Công ty TNHH Minh Long");
+            var signature = Sign();
+            _app.Answer("Có");
+            _app.Click("Lưu");
+
+            Assert.Equal(new[] { "Xác nhận: Xác nhận phát lần 2?", "Thông báo: Thành công" }, _app.Alerts.TakeLast(2));
+            Assert.IsType<DeliveryReturnPage>(_app.Top);
+            Assert.DoesNotContain("MV00000014", Ids());
+            var p = Stored("MV00000014");
+            Assert.Equal(("7", "Công ty TNHH Minh Long", 2), (p.Status, p.DeliveryTo, p.Attempts.Count));
+            Assert.Equal(signature, _app.Server.Data.Files[p.SignPicture]);
+        }
+
+        [Fact]
+        public void SavingWithoutStatusOrReceiver_ShowsTheMessage_AndTheReasonListNeedsAFailedStatus()
+        {
+            Open(2);
+            OpenParcel("MV00000011");
+            _app.Click("Lưu");
+            Assert.Equal(Error(GlobalParameter.REQUIRE_STATUS_STRING), _app.Alerts.Last());
+            _app.Tap("Lý do");
+            Assert.Equal(Error(GlobalParameter.REQUIRE_STATUS_STRING), _app.Alerts.Last());
+
+            Pick("Trạng thái", "Đã phát");
+            _app.Tap("Lý do");
+            Assert.IsType<DeliveryDetailPage>(_app.Top);
+            _app.Type("Người nhận", "");
+            _app.Click("Lưu");
+            Assert.Equal(Error(GlobalParameter.REQUIRE_DELEVERY_TO_STRING), _app.Alerts.Last());
+            Assert.Equal("5", Stored("MV00000011").Status);
+
+            Pick("Trạng thái", "Phát không thành công");
+            Pick("Lý do", "Sai địa chỉ");
+            Pick("Quận/Huyện", "Quận 7");
+            Assert.Equal("", Detail.Ward);
+            Pick("Phường/Xã", "Phường Tân Phong");
+            _app.Type("Địa chỉ", "5 Nguyễn Lương Bằng");
+            _app.Click("Lưu");
+            var p = Stored("MV00000011");
+            Assert.Equal(("8", "R02", "778", "27487", "5 Nguyễn Lương Bằng"), (p.Status, p.ReasonNoteID, p.Mailer.ReceiveDistrictID, p.Mailer.ReceiveWardID, p.Mailer.DetailAddress));
+            Assert.Contains("MV00000011", Ids());
+
+            OpenParcel("MV00000011");
+            _app.Answer("Không");
+            _app.Click("Lưu");
+            Assert.Equal("Xác nhận: Xác nhận phát lần 2?", _app.Alerts.Last());
+            Assert.Single(Stored("MV00000011").Attempts);
+        }
+
+        [Fact]
+        public void Forward_NeedsAnEmployee_ThenHandsTheParcelOn_AndAnAcceptedParcelCannotBeRejected()
+        {
+            Open(2);
+            _app.Answer("Chuyển thư");
+            TapIcon("MV00000010");
+            Assert.IsType<SelectEmployeePage>(_app.Top);
+            Pick("Bưu cục", "Bưu cục Quận 1");
+            _app.Toolbar("Lưu");
+            Assert.Equal(Error("Vui lòng chọn nhân viên nhận!"), _app.Alerts.Last());
+            Pick("Nhân viên nhận", "NV004");
+            _app.Toolbar("Lưu");
+
+            Assert.Equal("Thông báo: Thao tác thực hiện thành công!", _app.Alerts.Last());
+            Assert.Equal(("NV004", "NV002"), (Stored("MV00000010").DeliveryEmployeeID, Stored("MV00000010").FromEmployeeID));
+            _app.Toolbar("Làm mới");
+            Assert.DoesNotContain("MV00000010", Ids());
+
+            _app.Answer("Chấp nhận");
+            TapIcon("MV00000017");
+            _app.Answer("Từ chối");
+            TapIcon("MV00000017");
+            Assert.Equal("Thông báo: Bưu phẩm MV00000017 đã nhận đi phát, không thể trả lại", _app.Alerts.Last());
+            Assert.Equal(("5", "NV002"), (Stored("MV00000017").Status, Stored("MV00000017").DeliveryEmployeeID));
+        }
+
+        [Fact]
+        public void TheListSearchesAndPages()
+        {
+            var seed = _app.Server.Data.Find("MV00000011");
+            for (int i = 0; i < 25; i++)
+            {
+                var copy = Store.Copy<Parcel>(seed);
+                copy.Mailer.MailerID = "MV3" + i.ToString("D7");
+                copy.DocumentDate = DateTime.Today.AddDays(-2);
+                _app.Server.Data.Parcels.Add(copy);
+            }
+            _app.Server.Data.Parcels.Last().DocumentDate = DateTime.Today.AddDays(-31);
+            Open(2);
+            Assert.Equal(GlobalParameter.PAGE_SIZE, Ids().Count);
+            _app.ScrollToEnd(null);
+            Assert.Equal(28, Ids().Distinct().Count());
+
+            _app.Type("Tìm kiếm", "giày");
+            _app.Click("Tìm");
+            Assert.Equal("MV00000010", Ids().Single());
+        }
+
+        [Fact]
+        public void NoGpsFix_ShowsTheMessage_AndBackingOutOfTheCameraTakesNoPhoto()
+        {
+            Open(2);
+            OpenParcel("MV00000011");
+            (DeviceSettings.Latitude, DeviceSettings.Longitude) = (null, null);
+            _app.Click("Lấy địa chỉ");
+            Assert.Equal(Error(GlobalParameter.FAILED_GET_LOCATION_STRING), _app.Alerts.Last());
+            Assert.Equal("60 Nam Kỳ Khởi Nghĩa", Detail.Address);
+            _app.Click("Chụp ảnh");
+            Assert.False(Detail.IsHasPicture);
+        }
+    }
+}
