@@ -91,5 +91,23 @@ namespace MiveRel.Tests
             Assert.Equal(2, _app.Alerts.Count);
             Assert.Null(AndroidSystem.Top);
         }
+
+        [Fact]
+        public void EveryMenuItem_OpensItsOwnPage()
+        {
+            _app.Login();
+
+            var menus = RootPage.MenuViewModel.Menu.Menus.ToList();
+            var opened = new List<Type>();
+            foreach (var item in menus)
+            {
+                _app.Run(() => _app.Root.NavigateTo(item));
+                opened.Add(((NavigationPage)_app.Root.Detail).RootPage.GetType());
+            }
+
+            Assert.Equal(Enumerable.Range(0, 20), menus.Select(m => m.Id).OrderBy(id => id));
+            Assert.Equal(20, opened.Distinct().Count());
+            Assert.DoesNotContain(typeof(DefaultPage), opened);
+        }
     }
 }
