@@ -80,6 +80,11 @@ namespace MiveRel.Server
             return items.Skip(Math.Max(0, Int("pageindex", 0)) * size).Take(size).ToList();
         }
 
+        /// <summary>
+        /// The address of a path on this server, as the phone reaches it.
+        /// </summary>
+        public string Link(string path) => $"{_request.Scheme}://{_request.Host}/{path}";
+
         public T Body<T>()
         {
             try
@@ -155,6 +160,15 @@ namespace MiveRel.Server
                 s.Files[name] = r.FileData;
                 return name;
             }
+
+            // An uploaded file, at the address the server hands out for it (a notification's picture).
+            app.MapGet("/files/{name}", (string name) =>
+            {
+                lock (s)
+                {
+                    return s.Files.TryGetValue(name, out var data) ? Results.File(data, "application/octet-stream") : Results.NotFound();
+                }
+            });
 
             #region Sign-in and device
             Post(G.LOGIN_URL, r =>
@@ -478,7 +492,9 @@ namespace MiveRel.Server
                 {
                     s.Reads.Add(n.DocumentID + "|" + s.Me.UserId);
                 }
-                return View(n, s.Me, received);
+                var view = View(n, s.Me, received);
+                view.Picture = string.IsNullOrEmpty(n.Picture) ? null : r.Link("files/" + n.Picture);
+                return view;
             });
             Post(G.POST_COMMENT_NOTIFICATION_TO_URL, r =>
             {

@@ -225,7 +225,11 @@ namespace MiveRel.Server
         }
 
         #region Helpers
-        public User Me => Current ?? throw new ApiError("Vui lòng đăng nhập lại", "NOT_LOGIN");
+        /// <summary>
+        /// A request with no live login is answered "Unauthorized", the text the app reads to bring
+        /// its login page back (NotificationPage).
+        /// </summary>
+        public User Me => Current ?? throw new ApiError("Unauthorized", "NOT_LOGIN");
 
         public static ApiError Fail(string message) => new ApiError(message);
 

@@ -53,6 +53,7 @@ namespace MiveRel.Pages
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
+			_timer.Start();
 			// IsLoaded makes each tab load only once, so returning from a detail or create page
 			// does not reload the lists.
 			if (_viewModel.ReceiveNotification.IsLoaded == false)
@@ -66,6 +67,15 @@ namespace MiveRel.Pages
 				_viewModel.SendNotification.IsLoaded = true;
 
 			}
+		}
+
+		/// <summary>
+		/// A page left behind stops polling, so one new notification plays one sound.
+		/// </summary>
+		protected override void OnDisappearing()
+		{
+			base.OnDisappearing();
+			_timer.Stop();
 		}
 
 		void _viewModel_ProcessDataError(object sender, string error)
