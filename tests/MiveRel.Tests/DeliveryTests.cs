@@ -226,6 +226,11 @@ namespace MiveRel.Tests
             _app.Type("Tìm kiếm", "giày");
             _app.Click("Tìm");
             Assert.Equal("MV00000010", Ids().Single());
+
+            _app.Type("Tìm kiếm", "");
+            _app.Toolbar("Trong ngày");
+            Assert.NotEmpty(Ids());
+            Assert.All(Ids(), id => Assert.Equal(DateTime.Today, Stored(id).DocumentDate.Value.Date));
         }
 
         [Fact]

@@ -198,9 +198,9 @@ namespace MiveRel.ViewModels
 
             var dateNow = DateTime.Now;
             var fromDate = dateNow.Date;
-            // toDate is 30 days before today's midnight and is passed as the first date. The
-            // window covers the last 30 days up to today.
-            var toDate = fromDate.AddDays(-1*30);
+            // toDate is the start of the period picked in the toolbar (FILTER_TYPES_VALUE) and is
+            // passed as the first date; without one the window covers the last 30 days up to today.
+            var toDate = FilterType == "day" ? fromDate : FilterType == "week" ? fromDate.AddDays(-7) : FilterType == "month" ? fromDate.AddMonths(-1) : FilterType == "quarter" ? fromDate.AddMonths(-3) : fromDate.AddDays(-1*30);
             var strType = string.Empty;
 
             var dataResult = await App.Controller.GetRemainingDeliveryAsync(toDate, fromDate, strType, KeyWord, _currentPageIndex, _pageSize);
