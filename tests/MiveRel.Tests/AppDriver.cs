@@ -1,7 +1,9 @@
 using System.Collections;
+using Acr.UserDialogs;
 using Android.App;
 using MiveRel.Droid;
 using MiveRel.Pages;
+using MiveRel.Pages.Extensions;
 using MiveRel.Portable.Commons;
 using MiveRel.Portable.Models;
 using MiveRel.ViewModels;
@@ -48,6 +50,11 @@ namespace MiveRel.Tests
         /// Every alert and action sheet shown since the app started, as "title: message".
         /// </summary>
         public IReadOnlyList<string> Alerts => Forms.Alerts.ToList();
+
+        /// <summary>
+        /// An error alert as Alerts lists it.
+        /// </summary>
+        public static string Error(string message) => GlobalParameter.ERROR_CAPTION_STRING + ": " + message;
 
         #region Start and stop
 
@@ -154,6 +161,16 @@ namespace MiveRel.Tests
             return found;
         }
 
+        /// <summary>
+        /// Every view of that type inside the page on top (or the element given), in the order
+        /// they stand.
+        /// </summary>
+        public List<T> Views<T>(Element parent = null) where T : Element
+        {
+            parent = parent ?? Top;
+            return AndroidSystem.Invoke(() => Descendants(parent).OfType<T>().ToList());
+        }
+
         private static T ByName<T>(Page page, string key) where T : Element
         {
             try
@@ -211,6 +228,21 @@ namespace MiveRel.Tests
             Run(() => input.Text = text);
         }
 
+        /// <summary>
+        /// Types into an entry and moves on: it gets the focus, the text, then loses the focus, as
+        /// its Unfocused handler expects.
+        /// </summary>
+        public void Fill(string key, string text, Page page = null)
+        {
+            var input = Find<InputView>(key, page);
+            Run(() =>
+            {
+                ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                input.Text = text;
+                ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            });
+        }
+
         public void Click(string key, Page page = null)
         {
             var button = Find<Button>(key, page);
@@ -252,6 +284,31 @@ namespace MiveRel.Tests
         }
 
         /// <summary>
+        /// Taps the last tappable view of a row of the list: its ✕, or its "Sửa" or "Xóa".
+        /// </summary>
+        public void TapRowButton(ListView list, int row)
+        {
+            Run(() =>
+            {
+                var cell = (ViewCell)((ITemplatedItemsView<Cell>)list).TemplatedItems[row];
+                var button = cell.View.LogicalChildren.OfType<View>().Last(v => v.GestureRecognizers.Any());
+                ((TapGestureRecognizer)button.GestureRecognizers[0]).SendTapped(button);
+            });
+        }
+
+        /// <summary>
+        /// Taps the picker row (found by x:Name or text), then picks the first item of the list
+        /// that opens that starts with the text; waits until what the choice loads is there.
+        /// </summary>
+        public void Pick(string row, string item)
+        {
+            Tap(row);
+            Assert.IsType<ListPickerExtendedPage>(Top);
+            TapRow(null, Rows(null).Cast<string>().ToList().FindIndex(t => t.StartsWith(item)));
+            WaitFor(() => !UserDialogs.IsLoading);
+        }
+
+        /// <summary>
         /// Scrolls a ListView (found by x:Name) to its end: the last row's ItemAppearing fires.
         /// </summary>
         public void ScrollToEnd(string listKey, Page page = null)
@@ -283,6 +340,30 @@ namespace MiveRel.Tests
             {
                 Forms.Answers.Enqueue(answer);
             }
+        }
+
+        /// <summary>
+        /// Taps the menu item with that id in the menu.
+        /// </summary>
+        public void OpenMenu(int id)
+        {
+            var menus = Rows("MenusList", Menu).Cast<MenuItemViewModel>().ToList();
+            TapRow("MenusList", menus.FindIndex(m => m.Id == id), Menu);
+        }
+
+        /// <summary>
+        /// The sign button, the signature screen and its save button; returns the signature the
+        /// screen saved, which comes back to the page.
+        /// </summary>
+        public byte[] Sign()
+        {
+            DeviceSettings.Signature = Path.Combine(DeviceSettings.DataFolder, "signature.png");
+            File.WriteAllBytes(DeviceSettings.Signature, new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 });
+            Click("Ký nhận");
+            Assert.IsType<SPActivity>(AndroidSystem.Top);
+            AndroidSystem.Click("Lưu");
+            Idle();
+            return File.ReadAllBytes(DeviceSettings.Signature);
         }
 
         /// <summary>

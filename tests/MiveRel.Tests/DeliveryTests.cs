@@ -1,7 +1,5 @@
 using Android.App;
-using MiveRel.Droid;
 using MiveRel.Pages;
-using MiveRel.Pages.Extensions;
 using MiveRel.Portable.Commons;
 using MiveRel.Server;
 using MiveRel.ViewModels;
@@ -29,13 +27,10 @@ namespace MiveRel.Tests
 
         private Parcel Stored(string id) => _app.Server.Data.Find(id);
 
-        private static string Error(string message) => GlobalParameter.ERROR_CAPTION_STRING + ": " + message;
-
         private void Open(int id)
         {
             _app.Login("phat01");
-            var menus = _app.Rows("MenusList", _app.Menu).Cast<MenuItemViewModel>().ToList();
-            _app.TapRow("MenusList", menus.FindIndex(m => m.Id == id), _app.Menu);
+            _app.OpenMenu(id);
         }
 
         private List<string> Ids() => _app.Rows(null).Cast<DeliveryItemViewModel>().Select(r => r.MailerId).ToList();
@@ -57,35 +52,11 @@ namespace MiveRel.Tests
             _app.Run(() => icon.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(icon));
         }
 
-        /// <summary>
-        /// Taps the row (found by its label) and picks the item of the list that opens.
-        /// </summary>
-        private void Pick(string row, string item)
-        {
-            _app.Tap(row);
-            Assert.IsType<ListPickerExtendedPage>(_app.Top);
-            _app.TapRow(null, _app.Rows(null).Cast<string>().ToList().FindIndex(t => t.StartsWith(item)));
-            _app.WaitFor(() => !Acr.UserDialogs.UserDialogs.IsLoading);
-        }
-
         private static string DeviceFile(string name, byte first)
         {
             string path = Path.Combine(DeviceSettings.DataFolder, name);
             File.WriteAllBytes(path, new byte[] { first, 1, 2, 3 });
             return path;
-        }
-
-        /// <summary>
-        /// The sign button, the signature screen and its save button.
-        /// </summary>
-        private byte[] Sign()
-        {
-            DeviceSettings.Signature = DeviceFile("signature.png", 0x89);
-            _app.Click("Ký nhận");
-            Assert.IsType<SPActivity>(AndroidSystem.Top);
-            AndroidSystem.Click("Lưu");
-            _app.Idle();
-            return File.ReadAllBytes(DeviceSettings.Signature);
         }
 
         [Fact]
@@ -100,7 +71,7 @@ namespace MiveRel.Tests
 
             OpenParcel("MV00000017");
             Assert.Equal(("Trịnh Thị Ngọc", "Quận 1", "8 Hai Bà Trưng"), (Detail.DeliveryTo, Detail.District, Detail.Address));
-            Pick("Trạng thái", "Đã phát");
+            _app.Pick("Trạng thái", "Đã phát");
             Assert.IsType<SelectCODSPC>(_app.Top);
             _app.TapRow(null, 0);
             _app.Toolbar("Lưu");
@@ -109,7 +80,7 @@ namespace MiveRel.Tests
             (DeviceSettings.Latitude, DeviceSettings.Longitude) = (10.776, 106.703);
             _app.Click("Lấy địa chỉ");
             Assert.Equal(("TP. Hồ Chí Minh", "Quận 1", "Phường Bến Nghé"), (Detail.Province, Detail.District, Detail.Ward));
-            var signature = Sign();
+            var signature = _app.Sign();
             Assert.True(Detail.IsHasPicture && Detail.IsHasSigningImage);
             _app.Click("Lưu");
 
@@ -130,9 +101,9 @@ namespace MiveRel.Tests
             Assert.IsType<DeliveryReturnPage>(_app.Top);
             OpenParcel("MV00000014");
             Assert.Single(Detail.DeliveryInfo);
-            Pick("Trạng thái", "Đã phát");
+            _app.Pick("Trạng thái", "Đã phát");
             _app.Type("Người nhận", "Công ty TNHH Minh Long");
-            var signature = Sign();
+            var signature = _app.Sign();
             _app.Answer("Có");
             _app.Click("Lưu");
 
@@ -150,23 +121,23 @@ namespace MiveRel.Tests
             Open(2);
             OpenParcel("MV00000011");
             _app.Click("Lưu");
-            Assert.Equal(Error(GlobalParameter.REQUIRE_STATUS_STRING), _app.Alerts.Last());
+            Assert.Equal(AppDriver.Error(GlobalParameter.REQUIRE_STATUS_STRING), _app.Alerts.Last());
             _app.Tap("Lý do");
-            Assert.Equal(Error(GlobalParameter.REQUIRE_STATUS_STRING), _app.Alerts.Last());
+            Assert.Equal(AppDriver.Error(GlobalParameter.REQUIRE_STATUS_STRING), _app.Alerts.Last());
 
-            Pick("Trạng thái", "Đã phát");
+            _app.Pick("Trạng thái", "Đã phát");
             _app.Tap("Lý do");
             Assert.IsType<DeliveryDetailPage>(_app.Top);
             _app.Type("Người nhận", "");
             _app.Click("Lưu");
-            Assert.Equal(Error(GlobalParameter.REQUIRE_DELEVERY_TO_STRING), _app.Alerts.Last());
+            Assert.Equal(AppDriver.Error(GlobalParameter.REQUIRE_DELEVERY_TO_STRING), _app.Alerts.Last());
             Assert.Equal("5", Stored("MV00000011").Status);
 
-            Pick("Trạng thái", "Phát không thành công");
-            Pick("Lý do", "Sai địa chỉ");
-            Pick("Quận/Huyện", "Quận 7");
+            _app.Pick("Trạng thái", "Phát không thành công");
+            _app.Pick("Lý do", "Sai địa chỉ");
+            _app.Pick("Quận/Huyện", "Quận 7");
             Assert.Equal("", Detail.Ward);
-            Pick("Phường/Xã", "Phường Tân Phong");
+            _app.Pick("Phường/Xã", "Phường Tân Phong");
             _app.Type("Địa chỉ", "5 Nguyễn Lương Bằng");
             _app.Click("Lưu");
             var p = Stored("MV00000011");
@@ -187,10 +158,10 @@ namespace MiveRel.Tests
             _app.Answer("Chuyển thư");
             TapIcon("MV00000010");
             Assert.IsType<SelectEmployeePage>(_app.Top);
-            Pick("Bưu cục", "Bưu cục Quận 1");
+            _app.Pick("Bưu cục", "Bưu cục Quận 1");
             _app.Toolbar("Lưu");
-            Assert.Equal(Error("Vui lòng chọn nhân viên nhận!"), _app.Alerts.Last());
-            Pick("Nhân viên nhận", "NV004");
+            Assert.Equal(AppDriver.Error("Vui lòng chọn nhân viên nhận!"), _app.Alerts.Last());
+            _app.Pick("Nhân viên nhận", "NV004");
             _app.Toolbar("Lưu");
 
             Assert.Equal("Thông báo: Thao tác thực hiện thành công!", _app.Alerts.Last());
@@ -240,7 +211,7 @@ namespace MiveRel.Tests
             OpenParcel("MV00000011");
             (DeviceSettings.Latitude, DeviceSettings.Longitude) = (null, null);
             _app.Click("Lấy địa chỉ");
-            Assert.Equal(Error(GlobalParameter.FAILED_GET_LOCATION_STRING), _app.Alerts.Last());
+            Assert.Equal(AppDriver.Error(GlobalParameter.FAILED_GET_LOCATION_STRING), _app.Alerts.Last());
             Assert.Equal("60 Nam Kỳ Khởi Nghĩa", Detail.Address);
             _app.Click("Chụp ảnh");
             Assert.False(Detail.IsHasPicture);

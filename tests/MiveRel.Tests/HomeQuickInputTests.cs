@@ -27,8 +27,7 @@ namespace MiveRel.Tests
         private void Open(int id)
         {
             _app.Login();
-            var menus = RootPage.MenuViewModel.Menu.Menus.ToList();
-            _app.TapRow("MenusList", menus.FindIndex(m => m.Id == id), _app.Menu);
+            _app.OpenMenu(id);
         }
 
         /// <summary>
@@ -54,48 +53,10 @@ namespace MiveRel.Tests
 
         private List<string> ListIds() => _app.Rows(null).Cast<CurrentMailItemViewModel>().Select(r => r.CurrentMailer.MailerID).ToList();
 
-        /// <summary>
-        /// Taps a picker row on the page on top, then picks the item that starts with the text.
-        /// </summary>
-        private void Pick(string row, string item)
-        {
-            _app.Tap(row);
-            var items = _app.Rows(null).Cast<string>().ToList();
-            _app.TapRow(null, items.FindIndex(i => i.StartsWith(item)));
-        }
-
-        /// <summary>
-        /// Types into an entry and moves on: it gets the focus, the text, then loses the focus.
-        /// </summary>
-        private void Fill(string key, string text)
-        {
-            var input = _app.Find<InputView>(key);
-            _app.Run(() =>
-            {
-                ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
-                input.Text = text;
-                ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
-            });
-        }
-
-        /// <summary>
-        /// Taps the ✕ of a row of the COD or extra service list.
-        /// </summary>
-        private void Remove(string list, int row)
-        {
-            var view = _app.Find<ListView>(list);
-            _app.Run(() =>
-            {
-                var cell = (ViewCell)((ITemplatedItemsView<Cell>)view).TemplatedItems[row];
-                var cross = cell.View.LogicalChildren.OfType<View>().Last(v => v.GestureRecognizers.Any());
-                ((TapGestureRecognizer)cross.GestureRecognizers[0]).SendTapped(cross);
-            });
-        }
-
         private void AddService(string name)
         {
             _app.Tap("AddServiceLabel");
-            Pick("Chọn dịch vụ", name);
+            _app.Pick("Chọn dịch vụ", name);
             _app.Click("Lưu");
         }
 
@@ -104,12 +65,12 @@ namespace MiveRel.Tests
         /// </summary>
         private void CodParcel()
         {
-            Fill("WeightTextBox", "500");
-            Pick("Khách hàng", "KH002");
-            Pick("Tỉnh/Thành phố nhận", "TP. Hồ Chí Minh");
-            Pick("Quận/Huyện", "Quận 3");
-            Pick("Phường/Xã", "Phường 9");
-            Pick("Dịch vụ", "Phát hàng thu tiền");
+            _app.Fill("WeightTextBox", "500");
+            _app.Pick("Khách hàng", "KH002");
+            _app.Pick("Tỉnh/Thành phố nhận", "TP. Hồ Chí Minh");
+            _app.Pick("Quận/Huyện", "Quận 3");
+            _app.Pick("Phường/Xã", "Phường 9");
+            _app.Pick("Dịch vụ", "Phát hàng thu tiền");
             _app.WaitFor(() => Input.CurrentQuickInputModel?.ServiceTypeID == "COD");
         }
 
@@ -152,17 +113,17 @@ namespace MiveRel.Tests
         public void QuickInput_FilledInAnyOrder_IsPricedBySavedAndListed_AndHandedToTheDeliveryBook()
         {
             Open(1);
-            Fill("WeightTextBox", "1200");
-            Pick("Khách hàng", "KH001");
-            Pick("Tỉnh/Thành phố nhận", "Hà Nội");
-            Pick("Quận/Huyện", "Quận Hoàn Kiếm");
-            Pick("Phường/Xã", "Phường Hàng Bạc");
-            Pick("Dịch vụ", "Chuyển phát nhanh");
-            Pick("Loại bưu phẩm", "Tài liệu");
-            Pick("Loại COD", "Thu hộ tiền hàng và cước");
-            Fill("LenghtTextBox", "40");
-            Fill("WidthTextBox", "30");
-            Fill("HeightTextBox", "20");
+            _app.Fill("WeightTextBox", "1200");
+            _app.Pick("Khách hàng", "KH001");
+            _app.Pick("Tỉnh/Thành phố nhận", "Hà Nội");
+            _app.Pick("Quận/Huyện", "Quận Hoàn Kiếm");
+            _app.Pick("Phường/Xã", "Phường Hàng Bạc");
+            _app.Pick("Dịch vụ", "Chuyển phát nhanh");
+            _app.Pick("Loại bưu phẩm", "Tài liệu");
+            _app.Pick("Loại COD", "Thu hộ tiền hàng và cước");
+            _app.Fill("LenghtTextBox", "40");
+            _app.Fill("WidthTextBox", "30");
+            _app.Fill("HeightTextBox", "20");
             _app.Click("Tạo số");
             Assert.Equal("MV" + _app.Server.Data.Counters["MV"].ToString("D8"), Input.MailerId);
             DeviceSettings.ScannedCode = "vn123456789";
@@ -173,17 +134,17 @@ namespace MiveRel.Tests
             _app.Type("Số lượng", "2");
             _app.Type("Tiền hàng", "300000");
             _app.Type("Nội dung", "Sách");
-            Pick("Điện thoại - điện tử", "Sách");
+            _app.Pick("Điện thoại - điện tử", "Sách");
             _app.Click("Lưu");
             _app.WaitFor(() => Input.MailerCOD.Count == 1 && Input.MailerCOD[0].CODFee == 3000);
             AddService("Báo phát");
             _app.WaitFor(() => Input.MailerService.Count == 1 && Input.MailerService[0].MailerID != null);
             AddService("Hàng dễ vỡ");
             _app.WaitFor(() => Input.MailerService.Count == 2 && Input.MailerService[1].SellingPrice == 19200);
-            Remove("MailerServiceList", 1);
+            _app.TapRowButton(_app.Find<ListView>("MailerServiceList"), 1);
             _app.Type("Người nhận", "Nguyễn Thị Lan");
             _app.Type("Điện thoại người nhận", "0912345678");
-            Pick("Hình thức thu tiền", "Chi hộ tiền mặt");
+            _app.Pick("Hình thức thu tiền", "Chi hộ tiền mặt");
             _app.Type("CashPaymentAmountTextBox", "50000");
             // 4000 g by volume, CPN to another province: 96,000 + 5,000 (BB) + 3,000 (COD) + 10% fuel, + 10% VAT.
             _app.WaitFor(() => Input.MailerService.Count == 1 && Input.Amount == 124960m.ToString("N0"));
@@ -226,7 +187,7 @@ namespace MiveRel.Tests
             Assert.Equal("Lỗi: " + GlobalParameter.MAILER_WRONG_FORMAT_MESSAGE_STRING, _app.Alerts.Last());
 
             _app.Type("Mã bưu phẩm", "AB12");
-            Fill("WeightTextBox", "abc");
+            _app.Fill("WeightTextBox", "abc");
             _app.Toolbar("Lưu");
             Assert.Equal("Lỗi: " + GlobalParameter.WRONG_WEIGHT_MESSAGE_STRING, _app.Alerts.Last());
 
@@ -238,7 +199,7 @@ namespace MiveRel.Tests
             _app.Toolbar("Lưu");
             Assert.Equal("Lỗi: " + GlobalParameter.COD_REQUIRE_ERROR_STRING, _app.Alerts.Last());
 
-            Pick("Hình thức thu tiền", "Chi hộ tiền mặt");
+            _app.Pick("Hình thức thu tiền", "Chi hộ tiền mặt");
             _app.Tap("AddMailerCODLabel");
             _app.Type("Số lượng", "1");
             _app.Type("Tiền hàng", "450000");
@@ -255,7 +216,7 @@ namespace MiveRel.Tests
             Open(1);
             _app.Tap("AddMailerCODLabel");
             Assert.Equal("Lỗi: Vui lòng chọn khách hàng!", _app.Alerts.Last());
-            Pick("Khách hàng", "KH002");
+            _app.Pick("Khách hàng", "KH002");
             _app.Tap("AddServiceLabel");
             Assert.Equal("Lỗi: Vui lòng chọn nơi đến!", _app.Alerts.Last());
             Assert.Equal("Nhập", _app.Top.Title);
@@ -273,7 +234,7 @@ namespace MiveRel.Tests
             _app.Click("Lưu");
             _app.WaitFor(() => Input.MailerCOD.Count == 1 && Input.MailerCOD[0].CODFee == 4500);
             var withCod = Input.Amount;
-            Remove("MailerCODList", 0);
+            _app.TapRowButton(_app.Find<ListView>("MailerCODList"), 0);
             _app.WaitFor(() => Input.MailerCOD.Count == 0 && Input.Amount != withCod);
         }
 

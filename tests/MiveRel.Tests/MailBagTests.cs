@@ -26,13 +26,7 @@ namespace MiveRel.Tests
         private void Open(int id, string user = "admin", string office = "BC001")
         {
             _app.Login(user, office);
-            Menu(id);
-        }
-
-        private void Menu(int id)
-        {
-            var menus = _app.Rows("MenusList", _app.Menu).Cast<MenuItemViewModel>().ToList();
-            _app.TapRow("MenusList", menus.FindIndex(m => m.Id == id), _app.Menu);
+            _app.OpenMenu(id);
         }
 
         /// <summary>
@@ -182,12 +176,12 @@ namespace MiveRel.Tests
             _app.Answer("Gửi về TTKT", "Không");
             _app.Toolbar("Gửi thư");
 
-            Menu(5);
+            _app.OpenMenu(5);
             _app.Answer("Chỉ nhận thư", "Có");
             _app.Toolbar("Nhận thư");
             Assert.Equal(NoSelection, _app.Alerts.Last());
 
-            Menu(6);
+            _app.OpenMenu(6);
             _app.Answer("Có");
             _app.Toolbar("Giao nhân viên phát");
             Pick("NV002");
@@ -240,7 +234,7 @@ namespace MiveRel.Tests
             Assert.Equal("Thông báo: Không thể lấy thông tin nhân viên", _app.Alerts.Last());
             Assert.IsType<ReceiveMailerPage>(_app.Top);
 
-            Menu(6);
+            _app.OpenMenu(6);
             Select("MV00000008");
             _app.Answer("Có");
             _app.Toolbar("Giao nhân viên phát");
@@ -266,7 +260,7 @@ namespace MiveRel.Tests
             Assert.Equal(20, Ids().Count);
 
             AddCopies("MV00000008", 24, "MV3");
-            Menu(6);
+            _app.OpenMenu(6);
             Assert.Equal(20, Ids().Count);
             _app.ScrollToEnd(null);
             Assert.Equal(27, Ids().Distinct().Count());
@@ -285,7 +279,7 @@ namespace MiveRel.Tests
             Assert.Equal(Enumerable.Range(0, 20).Select(i => "MV2" + i.ToString("D7")), Ids());
 
             AddCopies("MV00000005", 24, "MV3");
-            Menu(5);
+            _app.OpenMenu(5);
             Select("MV00000005");
             _app.Answer("Nhận thư và lên sổ phát", "Có");
             _app.Toolbar("Nhận thư");
@@ -293,7 +287,7 @@ namespace MiveRel.Tests
             Assert.Equal(Enumerable.Range(0, 19).Select(i => "MV3" + i.ToString("D7")).Prepend("MV00000006"), Ids());
 
             AddCopies("MV00000008", 24, "MV4");
-            Menu(6);
+            _app.OpenMenu(6);
             Select("MV00000008");
             _app.Answer("Có");
             _app.Toolbar("Giao nhân viên phát");

@@ -34,8 +34,7 @@ namespace MiveRel.Tests
         private void Open(int menuId)
         {
             _app.Login();
-            var menus = RootPage.MenuViewModel.Menu.Menus.ToList();
-            _app.TapRow("MenusList", menus.FindIndex(m => m.Id == menuId), _app.Menu);
+            _app.OpenMenu(menuId);
         }
 
         private TabbedPage Tabs => (TabbedPage)_app.Root.Detail.Navigation.NavigationStack[0];
@@ -51,41 +50,12 @@ namespace MiveRel.Tests
 
         private List<string> Listed() => ViewModel.PreviewList.Select(r => r.MailerCurrent.LText1).ToList();
 
-        private static IEnumerable<Element> All(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(All));
-
         /// <summary>
         /// Taps the last tappable part of a row ("Sửa" or "Xóa") in the list that shows the items.
         /// </summary>
         private void TapRowButton(IEnumerable items, int row)
         {
-            _app.Run(() =>
-            {
-                var list = All(_app.Top).OfType<ListView>().Single(l => l.ItemsSource == items);
-                var cell = (ViewCell)((ITemplatedItemsView<Cell>)list).TemplatedItems[row];
-                var button = cell.View.LogicalChildren.OfType<View>().Last(v => v.GestureRecognizers.Count > 0);
-                ((TapGestureRecognizer)button.GestureRecognizers[0]).SendTapped(button);
-            });
-        }
-
-        /// <summary>
-        /// Types into an entry and leaves it, as its Unfocused handler expects.
-        /// </summary>
-        private void Fill(string key, string text)
-        {
-            var input = _app.Find<InputView>(key);
-            _app.Run(() =>
-            {
-                ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
-                input.Text = text;
-                ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
-            });
-        }
-
-        private void Pick(string row, string text)
-        {
-            _app.Tap(row);
-            var rows = _app.Rows(null).Cast<string>().ToList();
-            _app.TapRow(null, rows.FindIndex(r => r.StartsWith(text)));
+            _app.TapRowButton(_app.Views<ListView>().Single(l => l.ItemsSource == items), row);
         }
 
         private void OpenNumber(string number)
@@ -93,8 +63,6 @@ namespace MiveRel.Tests
             _app.Type("Số bưu phẩm", number);
             _app.Click("Tìm");
         }
-
-        private static string Error(string message) => GlobalParameter.ERROR_CAPTION_STRING + ": " + message;
 
         private Parcel Stored(string id) => _app.Server.Data.Find(id);
 
@@ -146,10 +114,10 @@ namespace MiveRel.Tests
             TapRowButton(ViewModel.PreviewList, 0);
             Assert.Equal(("MV00000001", false, "Hà Nội", "Quận Hoàn Kiếm", "Phường Hàng Bạc", 800m, "56,320"),
                 (Input.MailerId, Input.IsEnabled, Input.PostOfficeReceive, Input.District, Input.Ward, decimal.Parse(Input.Weight), Input.Amount));
-            Fill("Trọng lượng (gram)", "2500");
+            _app.Fill("Trọng lượng (gram)", "2500");
             Assert.Equal("88,990", Input.Amount);
             _app.Tap("Thêm");
-            Pick("Chọn dịch vụ", "Phát tận tay");
+            _app.Pick("Chọn dịch vụ", "Phát tận tay");
             _app.Click("Lưu");
             Assert.Equal("99,990", Input.Amount);
             TapRowButton(Input.MailerService, 0);
@@ -174,18 +142,18 @@ namespace MiveRel.Tests
             OpenNumber("mv00000003");
             Assert.Equal(("MV00000003", "Lê Văn Hùng", "Chi hộ tiền mặt", "72,600"), (Input.MailerId, Input.ReceiverName, Input.CashPayment, Input.Amount));
 
-            Pick("Tỉnh nhận", "TP. Hồ Chí Minh");
+            _app.Pick("Tỉnh nhận", "TP. Hồ Chí Minh");
             Assert.Equal(("", ""), (Input.District, Input.Ward));
-            Pick("Quận/Huyện", "Quận 3");
-            Pick("Phường/Xã", "Phường 9");
-            Pick("Dịch vụ", "Phát trong ngày");
-            Pick("Khách hàng", "KH002");
-            Pick("Nhân viên", "NV004");
-            Pick("Thanh toán", "Chi hộ chuyển khoản");
+            _app.Pick("Quận/Huyện", "Quận 3");
+            _app.Pick("Phường/Xã", "Phường 9");
+            _app.Pick("Dịch vụ", "Phát trong ngày");
+            _app.Pick("Khách hàng", "KH002");
+            _app.Pick("Nhân viên", "NV004");
+            _app.Pick("Thanh toán", "Chi hộ chuyển khoản");
             _app.Type("Số tiền thanh toán", "150000");
-            Fill("Dài", "30");
-            Fill("Rộng", "20");
-            Fill("Cao", "20");
+            _app.Fill("Dài", "30");
+            _app.Fill("Rộng", "20");
+            _app.Fill("Cao", "20");
             Assert.Equal("48,400", Input.Amount);
             _app.Toolbar("Lưu");
 
@@ -244,22 +212,22 @@ namespace MiveRel.Tests
             Open(7);
             ShowTab(1);
             _app.Click("Tìm");
-            Assert.Equal(Error(GlobalParameter.MAILER_NO_NULL_MESSAGE_STRING), _app.Alerts.Last());
+            Assert.Equal(AppDriver.Error(GlobalParameter.MAILER_NO_NULL_MESSAGE_STRING), _app.Alerts.Last());
             _app.Toolbar("Lưu");
-            Assert.Equal(Error(GlobalParameter.MAILER_NO_NULL_MESSAGE_STRING), _app.Alerts.Last());
+            Assert.Equal(AppDriver.Error(GlobalParameter.MAILER_NO_NULL_MESSAGE_STRING), _app.Alerts.Last());
             OpenNumber("MV99999999");
-            Assert.Equal(Error("Không tìm thấy bưu phẩm MV99999999"), _app.Alerts.Last());
+            Assert.Equal(AppDriver.Error("Không tìm thấy bưu phẩm MV99999999"), _app.Alerts.Last());
 
             DeviceSettings.ScannedCode = "MV00000001";
             _app.Click("Quét");
             Assert.Equal(("MV00000001", "Nguyễn Thị Lan"), (Input.MailerId, Input.ReceiverName));
-            Fill("Trọng lượng (gram)", "");
+            _app.Fill("Trọng lượng (gram)", "");
             Assert.Equal(800m, decimal.Parse(Input.Weight));
 
             OpenNumber("MV00000005");
             Assert.Equal("Võ Thị Mai", Input.ReceiverName);
             _app.Toolbar("Lưu");
-            Assert.Equal(Error("Bưu phẩm MV00000005 không được phép sửa"), _app.Alerts.Last());
+            Assert.Equal(AppDriver.Error("Bưu phẩm MV00000005 không được phép sửa"), _app.Alerts.Last());
             Assert.Equal("4", Stored("MV00000005").Status);
         }
 
@@ -288,7 +256,7 @@ namespace MiveRel.Tests
         [Fact]
         public void Import_OfAnotherFileType_OrOfAFileThatIsNoWorkbook_ShowsTheMessage()
         {
-            string message = Error("File không hợp lệ! Vui lòng chọn file excel(.xlsx)");
+            string message = AppDriver.Error("File không hợp lệ! Vui lòng chọn file excel(.xlsx)");
             Open(8);
 
             PickAndImport(Document(".csv", Workbook(new object[] { "MailerID" })));
@@ -318,7 +286,7 @@ namespace MiveRel.Tests
             Assert.Equal(Stored("MV00000012").History.Select(h => h.StatusName), _app.Rows(null).Cast<TrackingModelDetail>().Select(h => h.StatusName));
             var list = _app.Find<ListView>(null);
             Assert.True(list.IsVisible);
-            Assert.Contains("Mã bưu phẩm: MV00000012", AndroidSystem.Invoke(() => All(list.HeaderElement).OfType<Label>().Select(l => l.Text).ToList()));
+            Assert.Contains("Mã bưu phẩm: MV00000012", AndroidSystem.Invoke(() => _app.Views<Label>(list.HeaderElement).Select(l => l.Text).ToList()));
 
             _app.Click("Xóa");
             Assert.Equal(("", ""), (vm.KeyWord, _app.Find<SearchBar>("Nhập mã bưu phẩm").Text));

@@ -4,7 +4,6 @@ using API.Models;
 using Gcm.Client;
 using MiveRel.Droid;
 using MiveRel.Pages;
-using MiveRel.Pages.Extensions;
 using MiveRel.ViewModels;
 using Stubs;
 using Xamarin.Forms;
@@ -27,12 +26,6 @@ namespace MiveRel.Tests
 
         #region Helpers
 
-        private void Open(int id)
-        {
-            var menus = RootPage.MenuViewModel.Menu.Menus.ToList();
-            _app.TapRow("MenusList", menus.FindIndex(m => m.Id == id), _app.Menu);
-        }
-
         private NotificationPage Notifications => (NotificationPage)((NavigationPage)_app.Root.Detail).RootPage;
 
         /// <summary>
@@ -47,14 +40,6 @@ namespace MiveRel.Tests
         private List<string> Rows()
         {
             return _app.Rows(null).Cast<NotificationItemViewModel>().Select(n => n.DocumentID).ToList();
-        }
-
-        private void Pick(string row, string item)
-        {
-            _app.Tap(row);
-            Assert.IsType<ListPickerExtendedPage>(_app.Top);
-            _app.TapRow(null, _app.Rows(null).Cast<string>().ToList().FindIndex(t => t.StartsWith(item)));
-            _app.WaitFor(() => !Acr.UserDialogs.UserDialogs.IsLoading);
         }
 
         /// <summary>
@@ -74,11 +59,11 @@ namespace MiveRel.Tests
         public async Task CreateWithPhoto_ShowsInTheSentList_AndTheReceiverOpensItsTextPictureAndComments()
         {
             _app.Login("admin");
-            Open(12);
+            _app.OpenMenu(12);
             Tab(1);
             _app.Toolbar("Tạo mới");
-            Pick("Chọn bưu cục", "Bưu cục Quận 1");
-            Pick("Chọn nhân viên", "NV002");
+            _app.Pick("Chọn bưu cục", "Bưu cục Quận 1");
+            _app.Pick("Chọn nhân viên", "NV002");
             _app.Type("Chủ đề", "Họp giao ban");
             _app.Type("Nội dung", "8h sáng mai họp giao ban");
             DeviceSettings.CameraImage = Path.Combine(DeviceSettings.DataFolder, "photo.jpg");
@@ -95,7 +80,7 @@ namespace MiveRel.Tests
 
             _app.Tap("Đăng xuất", _app.Menu);
             _app.Login("phat01");
-            Open(12);
+            _app.OpenMenu(12);
             Assert.Equal(sent.DocumentID, Rows()[0]);
             _app.TapRow(null, 0);
             _app.Find<Label>("Họp giao ban");
@@ -119,11 +104,11 @@ namespace MiveRel.Tests
         public void CreateNeedsPostOfficeSubjectAndText_AndWithoutAnEmployeeGoesToTheWholeOffice()
         {
             _app.Login("admin");
-            Open(12);
+            _app.OpenMenu(12);
             Tab(1);
             _app.Toolbar("Tạo mới");
             _app.Click("Gửi");
-            Pick("Chọn bưu cục", "Bưu cục Quận 1");
+            _app.Pick("Chọn bưu cục", "Bưu cục Quận 1");
             _app.Click("Gửi");
             _app.Type("Chủ đề", "Kiểm kê");
             _app.Click("Gửi");
@@ -139,7 +124,7 @@ namespace MiveRel.Tests
             Assert.Equal(("BC001", "", null), (sent.Send2BU, sent.Send2User, sent.Picture));
             _app.Tap("Đăng xuất", _app.Menu);
             _app.Login("ketoan");
-            Open(12);
+            _app.OpenMenu(12);
             Assert.Contains(sent.DocumentID, Rows());
         }
 
@@ -151,15 +136,15 @@ namespace MiveRel.Tests
                 SendToPhat01(id);
             }
             _app.Login("phat01");
-            Open(12);
+            _app.OpenMenu(12);
             Assert.Equal(20, Rows().Count);
             _app.ScrollToEnd(null);
             Assert.Equal(28, Rows().Count);
             _app.Toolbar("Làm mới");
             Assert.Equal(20, Rows().Count);
 
-            Open(0);
-            Open(12);
+            _app.OpenMenu(0);
+            _app.OpenMenu(12);
             var received = (ReceiveNotificationViewModel)_app.Top.BindingContext;
             int sounds = AndroidSystem.Sounds.Count;
             SendToPhat01(200);

@@ -1,6 +1,5 @@
 using Android.App;
 using API.Models;
-using MiveRel.Droid;
 using MiveRel.Pages;
 using MiveRel.Portable.Commons;
 using MiveRel.Server;
@@ -32,8 +31,7 @@ namespace MiveRel.Tests
             {
                 _app.Login(user);
             }
-            var menus = RootPage.MenuViewModel.Menu.Menus.ToList();
-            _app.TapRow("MenusList", menus.FindIndex(m => m.Id == id), _app.Menu);
+            _app.OpenMenu(id);
         }
 
         /// <summary>
@@ -49,8 +47,7 @@ namespace MiveRel.Tests
         /// </summary>
         private List<string> Labels()
         {
-            IEnumerable<Element> Walk(Element e) => ((IElementController)e).LogicalChildren.SelectMany(c => Walk(c).Prepend(c));
-            return AndroidSystem.Invoke(() => Walk(_app.Top).OfType<Label>().Select(l => l.Text).ToList());
+            return AndroidSystem.Invoke(() => _app.Views<Label>().Select(l => l.Text).ToList());
         }
 
         [Fact]
@@ -71,7 +68,7 @@ namespace MiveRel.Tests
             Assert.IsType<ConfirmCashCODPage>(_app.Top);
             _app.Type("Mã nhân viên", "ketoan");
             _app.Type("Mật khẩu", ServerFixture.Password);
-            Sign();
+            _app.Sign();
             Assert.True(_app.Find<Image>(null).IsVisible);
             _app.Click("Lưu");
 
@@ -82,19 +79,6 @@ namespace MiveRel.Tests
             Assert.Equal((true, "ketoan"), (paid.CODConfirmed, paid.CODReceiptBy));
             Assert.Equal(File.ReadAllBytes(DeviceSettings.Signature), _app.Server.Data.Files[paid.CODSignPicture]);
             Assert.DoesNotContain(_app.Alerts, a => a.StartsWith(GlobalParameter.ERROR_CAPTION_STRING));
-        }
-
-        /// <summary>
-        /// Sign button, the signature screen, its save button: the picture comes back to the page.
-        /// </summary>
-        private void Sign()
-        {
-            DeviceSettings.Signature = Path.Combine(DeviceSettings.DataFolder, "signature.png");
-            File.WriteAllBytes(DeviceSettings.Signature, new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 });
-            _app.Click("Ký nhận");
-            Assert.IsType<SPActivity>(AndroidSystem.Top);
-            AndroidSystem.Click("Lưu");
-            _app.Idle();
         }
 
         [Fact]
@@ -171,7 +155,7 @@ namespace MiveRel.Tests
 
             _app.Click("Lưu");
             Assert.Equal("Lỗi: Vui lòng kiểm tra chữ ký!\nVui lòng nhập mã user kế toán!\nVui lòng nhập mật khẩu!", _app.Alerts.Last());
-            Sign();
+            _app.Sign();
             _app.Type("Mã nhân viên", "ketoan");
             _app.Type("Mật khẩu", "sai");
             _app.Click("Lưu");

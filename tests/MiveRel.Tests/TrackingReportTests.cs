@@ -1,6 +1,5 @@
 using API.Models;
 using MiveRel.Pages;
-using MiveRel.Portable.Commons;
 using MiveRel.Server;
 using Stubs;
 using Xamarin.Forms;
@@ -34,15 +33,12 @@ namespace MiveRel.Tests
         private void Open(int menuId, string user = "admin", string office = "BC001")
         {
             _app.Login(user, office);
-            var menus = RootPage.MenuViewModel.Menu.Menus.ToList();
-            _app.TapRow("MenusList", menus.FindIndex(m => m.Id == menuId), _app.Menu);
+            _app.OpenMenu(menuId);
         }
 
         private List<T> Rows<T>() => _app.Rows(null).Cast<T>().ToList();
 
         private List<TrackingM> Stored() => _app.Server.Data.Trackings.Where(t => t.DeviceID == Device).ToList();
-
-        private string Error(string message) => GlobalParameter.ERROR_CAPTION_STRING + ": " + message;
 
         #region Job 8: tracking
 
@@ -105,7 +101,7 @@ namespace MiveRel.Tests
             Open(3);
             _app.Toolbar("Thêm");
             _app.Click("Lưu");
-            Assert.Equal(Error("Vui lòng nhập số vận đơn!"), _app.Alerts.Last());
+            Assert.Equal(AppDriver.Error("Vui lòng nhập số vận đơn!"), _app.Alerts.Last());
             Assert.Empty(Stored());
 
             DeviceSettings.ScannedCode = "vn555666777vn";
@@ -117,7 +113,7 @@ namespace MiveRel.Tests
             _app.Toolbar("Thêm");
             _app.Click("Quét");
             _app.Click("Lưu");
-            Assert.Equal(Error("Bưu phẩm VN555666777VN đã có trong danh sách theo dõi"), _app.Alerts.Last());
+            Assert.Equal(AppDriver.Error("Bưu phẩm VN555666777VN đã có trong danh sách theo dõi"), _app.Alerts.Last());
             Assert.IsType<AddingMailerTracking>(_app.Top);
             Assert.Single(Stored());
         }
@@ -176,15 +172,15 @@ namespace MiveRel.Tests
             _app.Type("Mật khẩu cũ", "sai");
             _app.Type("Mật khẩu mới", "abc");
             _app.Click("Đổi mật khẩu");
-            Assert.Equal(Error("Vui lòng nhập đầy đủ mật khẩu"), _app.Alerts.Last());
+            Assert.Equal(AppDriver.Error("Vui lòng nhập đầy đủ mật khẩu"), _app.Alerts.Last());
 
             _app.Type("Nhập lại mật khẩu mới", "abd");
             _app.Click("Đổi mật khẩu");
-            Assert.Equal(Error("Mật khẩu mới không khớp!"), _app.Alerts.Last());
+            Assert.Equal(AppDriver.Error("Mật khẩu mới không khớp!"), _app.Alerts.Last());
 
             _app.Type("Nhập lại mật khẩu mới", "abc");
             _app.Click("Đổi mật khẩu");
-            Assert.Equal(Error("Mật khẩu cũ không đúng"), _app.Alerts.Last());
+            Assert.Equal(AppDriver.Error("Mật khẩu cũ không đúng"), _app.Alerts.Last());
             Assert.IsType<ChangePasswordPage>(_app.Top);
             Assert.Equal(ServerFixture.Password, _app.Server.Data.Users.Single(u => u.UserId == "admin").Password);
         }

@@ -1,6 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using MiveRel.Portable.Commons;
+using XLabs.Ioc;
+using XLabs.Platform.Device;
+using XLabs.Platform.Services.Media;
 
 namespace MiveRel.ViewModels
 {
@@ -61,6 +68,71 @@ namespace MiveRel.ViewModels
 			{
 				ProcessDataNotify.Invoke(sender, message);
 			}
+		}
+		#endregion
+
+		#region Picker lists, photo
+
+		/// <summary>
+		/// Puts a list from the server into a name-to-value map; on error the message is reported
+		/// and false is returned.
+		/// </summary>
+		protected bool Fill<T, TValue>(DataResponse<List<T>> response, Dictionary<string, TValue> dic, Func<T, string> name, Func<T, TValue> value)
+		{
+			if (response.IsError)
+			{
+				ErrorNotify(this, response.Message);
+				return false;
+			}
+
+			dic.Clear();
+			foreach (var item in response.Data)
+			{
+				dic[name(item)] = value(item);
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// The name shown for an id of a name-to-id map, or an empty string.
+		/// </summary>
+		protected static string NameOf(Dictionary<string, string> dic, string id)
+		{
+			return dic.FirstOrDefault(o => o.Value == id && !string.IsNullOrEmpty(id)).Key ?? string.Empty;
+		}
+
+		/// <summary>
+		/// The id of a name shown in a picker, or an empty string.
+		/// </summary>
+		protected static string IdOf(Dictionary<string, string> dic, string name)
+		{
+			return name != null && dic.ContainsKey(name) ? dic[name] : string.Empty;
+		}
+
+		/// <summary>
+		/// Takes a photo with the device camera and returns its path; null when the user cancels
+		/// or the camera fails, the failure being reported.
+		/// </summary>
+		protected async Task<string> TakePhotoAsync()
+		{
+			try
+			{
+				var mediaPicker = Resolver.Resolve<IDevice>().MediaPicker;
+				var mediaFile = await mediaPicker.TakePhotoAsync(new CameraMediaStorageOptions
+				{
+					DefaultCamera = CameraDevice.Rear,
+					MaxPixelDimension = 400
+				});
+				return mediaFile != null ? mediaFile.Path : null;
+			}
+			catch (OperationCanceledException)
+			{
+			}
+			catch (Exception ex)
+			{
+				ErrorNotify(this, ex.Message);
+			}
+			return null;
 		}
 		#endregion
 	}

@@ -7,9 +7,6 @@ using API.Models;
 using MiveRel.Commons;
 using MiveRel.Portable.Commons;
 using Xamarin.Forms;
-using XLabs.Ioc;
-using XLabs.Platform.Device;
-using XLabs.Platform.Services.Media;
 
 namespace MiveRel.ViewModels
 {
@@ -101,26 +98,6 @@ namespace MiveRel.ViewModels
             CommonHelper.HideLoadingPopup();
         }
 
-        /// <summary>
-        /// Puts a list from the server into a name-to-id map; on error the message is reported and
-        /// false is returned.
-        /// </summary>
-        private bool Fill<T>(DataResponse<List<T>> response, Dictionary<string, string> dic, Func<T, string> name, Func<T, string> id)
-        {
-            if (response.IsError)
-            {
-                ErrorNotify(this, response.Message);
-                return false;
-            }
-
-            dic.Clear();
-            foreach (var item in response.Data)
-            {
-                dic[name(item)] = id(item);
-            }
-            return true;
-        }
-
         #endregion
 
         #region Pickers
@@ -170,27 +147,12 @@ namespace MiveRel.ViewModels
         /// </summary>
         public async Task TakePicture()
         {
-            try
+            var path = await TakePhotoAsync();
+            if (path != null)
             {
-                var mediaPicker = Resolver.Resolve<IDevice>().MediaPicker;
-                var mediaFile = await mediaPicker.TakePhotoAsync(new CameraMediaStorageOptions
-                {
-                    DefaultCamera = CameraDevice.Rear,
-                    MaxPixelDimension = 400
-                });
-                if (mediaFile != null)
-                {
-                    _picturePath = mediaFile.Path;
-                    PictureSource = ImageSource.FromFile(_picturePath);
-                    IsHasPicture = true;
-                }
-            }
-            catch (OperationCanceledException)
-            {
-            }
-            catch (Exception ex)
-            {
-                ErrorNotify(this, ex.Message);
+                _picturePath = path;
+                PictureSource = ImageSource.FromFile(_picturePath);
+                IsHasPicture = true;
             }
         }
 

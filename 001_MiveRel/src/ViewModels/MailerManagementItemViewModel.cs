@@ -264,36 +264,6 @@ namespace MiveRel.ViewModels
             CommonHelper.HideLoadingPopup();
         }
 
-        /// <summary>
-        /// Puts a list from the server into a name-to-value map; on error the message is reported
-        /// and false is returned.
-        /// </summary>
-        private bool Fill<T, TValue>(DataResponse<List<T>> response, Dictionary<string, TValue> dic, Func<T, string> name, Func<T, TValue> value)
-        {
-            if (response.IsError)
-            {
-                ErrorNotify(this, response.Message);
-                return false;
-            }
-
-            dic.Clear();
-            foreach (var item in response.Data)
-            {
-                dic[name(item)] = value(item);
-            }
-            return true;
-        }
-
-        private static string NameOf(Dictionary<string, string> dic, string id)
-        {
-            return dic.FirstOrDefault(o => o.Value == id && !string.IsNullOrEmpty(id)).Key ?? string.Empty;
-        }
-
-        private static string IdOf(Dictionary<string, string> dic, string name)
-        {
-            return name != null && dic.ContainsKey(name) ? dic[name] : string.Empty;
-        }
-
         private async Task LoadDistrictsAsync(string provinceId)
         {
             _districtsDic.Clear();
