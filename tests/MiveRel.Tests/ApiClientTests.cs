@@ -180,12 +180,17 @@ namespace MiveRel.Tests
                         return;
                     }
 
-                    LastContentType = context.Request.ContentType;
-                    using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                    // The notification polls of apps that earlier tests started in this process
+                    // keep running on their timers; they are not this test's request.
+                    if (!context.Request.RawUrl.StartsWith("/api/notification/GetNotiCount"))
                     {
-                        LastBody = await reader.ReadToEndAsync();
+                        LastContentType = context.Request.ContentType;
+                        using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                        {
+                            LastBody = await reader.ReadToEndAsync();
+                        }
+                        LastRequest = context.Request.HttpMethod + " " + context.Request.RawUrl;
                     }
-                    LastRequest = context.Request.HttpMethod + " " + context.Request.RawUrl;
 
                     var reply = Encoding.UTF8.GetBytes(Reply);
                     context.Response.StatusCode = Status;
