@@ -152,8 +152,11 @@ namespace MiveRel.Tests
         }
 
         [Fact]
-        public void Forward_NeedsAnEmployee_ThenHandsTheParcelOn_AndAnAcceptedParcelCannotBeRejected()
+        public void Forward_NeedsAnEmployee_ThenHandsTheParcelOn_RejectGivesItBack_ButNotOnceAccepted()
         {
+            var copy = Store.Copy<Parcel>(Stored("MV00000017"));
+            copy.Mailer.MailerID = "MV00000099";
+            _app.Server.Data.Parcels.Add(copy);
             Open(2);
             _app.Answer("Chuyển thư");
             TapIcon("MV00000010");
@@ -168,6 +171,12 @@ namespace MiveRel.Tests
             Assert.Equal(("NV004", "NV002"), (Stored("MV00000010").DeliveryEmployeeID, Stored("MV00000010").FromEmployeeID));
             _app.Toolbar("Làm mới");
             Assert.DoesNotContain("MV00000010", Ids());
+
+            _app.Answer("Từ chối");
+            TapIcon("MV00000099");
+            Assert.Equal(("2", null), (Stored("MV00000099").Status, Stored("MV00000099").DeliveryEmployeeID));
+            _app.Toolbar("Làm mới");
+            Assert.DoesNotContain("MV00000099", Ids());
 
             _app.Answer("Chấp nhận");
             TapIcon("MV00000017");
