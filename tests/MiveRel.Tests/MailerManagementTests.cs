@@ -163,7 +163,7 @@ namespace MiveRel.Tests
         }
 
         [Fact]
-        public void RemovingACODInvoiceOrAForwardingLine_RemovesOnlyThatLine_AndReprices()
+        public void AddingACODLine_AndRemovingACODInvoiceOrAForwardingLine_RemovesOnlyThatLine_AndReprices()
         {
             Open(7);
             TapRowButton(ViewModel.PreviewList, Listed().IndexOf("MV00000002"));
@@ -171,14 +171,24 @@ namespace MiveRel.Tests
             Assert.Equal(2, Input.MailerForward.Count);
             decimal before = decimal.Parse(Input.Amount);
 
+            var addCod = _app.Views<Label>().Single(l => l.Text == "Thêm" && ((Layout<View>)l.Parent).Children.OfType<Label>().Any(o => o.Text == "Hàng COD"));
+            _app.Run(() => addCod.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(addCod));
+            _app.Type("Số lượng", "2");
+            _app.Type("Tiền hàng", "300000");
+            _app.Type("Nội dung", "Sách");
+            _app.Pick("Điện thoại - điện tử", "Sách");
+            _app.Click("Lưu");
+            Assert.Equal(2, Input.MailerCODDetail.Count);
             TapRowButton(Input.MailerCOD, 0);
             TapRowButton(Input.MailerForward, 1);
             _app.Toolbar("Lưu");
 
             var stored = Stored("MV00000002");
+            Assert.Equal(new[] { "Váy đầm", "Sách" }, stored.MailerCODDetail.Select(d => d.Contents));
             Assert.Equal("HD000102", Assert.Single(stored.MailerCOD).InvoiceID);
             Assert.Equal("BC002", Assert.Single(stored.MailerForward).PostOfficeID);
-            Assert.Equal(before - 35200m, stored.Mailer.Amount);
+            // Less the removed invoice's 35,200, plus the new line's COD fee of 3,000 with 10% VAT.
+            Assert.Equal(before - 35200m + 3300m, stored.Mailer.Amount);
             Assert.Equal(Store.Money(stored.Mailer.Amount), Input.Amount);
         }
 
