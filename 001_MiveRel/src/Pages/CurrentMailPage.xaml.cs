@@ -92,8 +92,8 @@ namespace MiveRel.Pages
 				_viewModel.LoadReceiveMailerPreview(false, true);	
 			}
 		}
-		void OnFilterClickInput(object sender, System.EventArgs e){
-		
+		async void OnFilterClickInput(object sender, System.EventArgs e){
+			await Navigation.PushAsync (new FilterPage ("PGBC", "VanDonTaiBuuCuc"));
 		}
 		void SelectedItem_Tapped(object sender, System.EventArgs e){
 			var selectedItem = sender as Grid;

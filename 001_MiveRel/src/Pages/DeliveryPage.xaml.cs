@@ -62,9 +62,9 @@ namespace MiveRel.Pages
         }
 
 
-        private void OnFilterClickInput(object sender, EventArgs e)
+        private async void OnFilterClickInput(object sender, EventArgs e)
         {
-
+            await Navigation.PushAsync(new FilterPage("PBPM", "PhatBuuPham"));
         }
 
         private void OnTapSearchButton(object sender, EventArgs args)

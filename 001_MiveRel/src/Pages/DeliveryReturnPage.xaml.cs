@@ -61,9 +61,9 @@ namespace MiveRel.Pages
 			}
 		}
 
-		void OnFilterClickInput (object sender, EventArgs e)
+		async void OnFilterClickInput (object sender, EventArgs e)
 		{
-		
+			await Navigation.PushAsync (new FilterPage ("PBPDHM", "PhatBuuPhamDH"));
 		}
 
 		void OnTapSearchButton (object sender, EventArgs args)

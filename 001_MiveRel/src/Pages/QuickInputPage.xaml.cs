@@ -84,8 +84,9 @@ namespace MiveRel.Pages
             _viewModel.LoadQuickInputPreview(isRefresh: true);
         }
 
-        private void OnFilterClickInput(object sender, EventArgs e)
+        private async void OnFilterClickInput(object sender, EventArgs e)
         {
+            await Navigation.PushAsync(new FilterPage("QIPM", "NhapBuuPham"));
         }
 
         private async void CreateSP()

@@ -151,8 +151,9 @@ namespace MiveRel.Pages
         }
 
 
-        void OnFilterClickInput(object sender, EventArgs e)
+        async void OnFilterClickInput(object sender, EventArgs e)
         {
+            await Navigation.PushAsync(new FilterPage("NCTM", "NhanBuuPham"));
         }
 
         private void SelectedItem_Tapped(object sender, EventArgs e)

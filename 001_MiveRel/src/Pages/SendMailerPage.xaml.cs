@@ -124,9 +124,9 @@ namespace MiveRel.Pages
             }
         }
 
-        private void OnFilterClickInput(object sender, EventArgs e)
+        private async void OnFilterClickInput(object sender, EventArgs e)
         {
-
+            await Navigation.PushAsync(new FilterPage("GCTM", "GuiBuuPham"));
         }
 
         private void SelectedItem_Tapped(object sender, EventArgs e)
