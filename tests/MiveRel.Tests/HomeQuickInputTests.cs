@@ -110,6 +110,21 @@ namespace MiveRel.Tests
         }
 
         [Fact]
+        public void Home_ADeliveryTile_ListsJustTheParcelsItCounts()
+        {
+            var store = _app.Server.Data;
+            store.Parcels.Where(p => p.Status == "6").ToList().ForEach(p => p.DocumentDate = DateTime.Today.AddHours(8));
+            _app.Login("phat01");
+            _app.OpenMenu(0);
+            var delivered = store.DeliverySummary("day").Single(t => t.GroupKey == "6");
+            var tile = _app.Views<View>(_app.Find<Grid>("DeliveryGrid")).First(v => v.GestureRecognizers.Any() && _app.Views<Label>(v).Any(l => l.Text == delivered.Name));
+            _app.Run(() => ((TapGestureRecognizer)tile.GestureRecognizers[0]).SendTapped(tile));
+            var statuses = _app.Rows(null).Cast<DeliveryItemViewModel>().Select(r => store.Find(r.MailerId).Status);
+            Assert.Equal(Enumerable.Repeat("6", 2), statuses);
+            Assert.Equal(2, delivered.Value);
+        }
+
+        [Fact]
         public void QuickInput_FilledInAnyOrder_IsPricedBySavedAndListed_AndHandedToTheDeliveryBook()
         {
             Open(1);

@@ -201,7 +201,7 @@ namespace MiveRel.ViewModels
             // toDate is the start of the period picked in the toolbar (FILTER_TYPES_VALUE) and is
             // passed as the first date; without one the window covers the last 30 days up to today.
             var toDate = FilterType == "day" ? fromDate : FilterType == "week" ? fromDate.AddDays(-7) : FilterType == "month" ? fromDate.AddMonths(-1) : FilterType == "quarter" ? fromDate.AddMonths(-3) : fromDate.AddDays(-1*30);
-            var strType = string.Empty;
+            var strType = GroupKey ?? string.Empty;
 
             var dataResult = await App.Controller.GetRemainingDeliveryAsync(toDate, fromDate, strType, KeyWord, _currentPageIndex, _pageSize);
             // Remainings is bound to the UI, so it is changed on the main thread.
