@@ -115,6 +115,11 @@ namespace MiveRel.Server
     {
         private static Reply Done(string text) => new Reply(text, text);
 
+        /// <summary>
+        /// A success the app reads no text from: the pages that show any Data as what went wrong.
+        /// </summary>
+        private static Reply Quiet(string text) => new Reply(string.Empty, text);
+
         private static string PathOf(string url) => "/" + url.Split('?')[0];
 
         private static async Task Run(HttpContext context, Store store, Func<Req, object> handler)
@@ -297,7 +302,7 @@ namespace MiveRel.Server
                 var u = s.Me;
                 Store.FailIf(u.PostOfficeID == s.HubPostOfficeID, "Bưu cục đang là trung tâm khai thác");
                 var bag = s.NextId("CT");
-                return Done(s.MoveAll(r.Body<List<SendMTModel>>().Select(m => m.MailerID), s.ToSend(u), p =>
+                return Quiet(s.MoveAll(r.Body<List<SendMTModel>>().Select(m => m.MailerID), s.ToSend(u), p =>
                 {
                     p.ToPostOfficeID = s.HubPostOfficeID;
                     p.BagID = bag;
@@ -310,7 +315,7 @@ namespace MiveRel.Server
                 var to = s.Office(r.Q("topoid")) ?? throw new ApiError(G.POST_OFFICE_INPUT_ERROR_STRING);
                 Store.FailIf(to.PostOfficeID == u.PostOfficeID, "Không thể gửi đến chính bưu cục đang đứng");
                 var bag = s.NextId("CT");
-                return Done(s.MoveAll(r.Body<List<SendMTModel>>().Select(m => m.MailerID), s.ToSend(u), p =>
+                return Quiet(s.MoveAll(r.Body<List<SendMTModel>>().Select(m => m.MailerID), s.ToSend(u), p =>
                 {
                     p.ToPostOfficeID = to.PostOfficeID;
                     p.BagID = bag;
@@ -335,7 +340,7 @@ namespace MiveRel.Server
             Post(G.POST_RECEIVE_MAILER_ONLY_URL, r =>
             {
                 var u = s.Me;
-                return Done(s.MoveAll(r.Body<List<ReceiveMTModel>>().Select(m => m.MailerID), s.ToReceive(u), p =>
+                return Quiet(s.MoveAll(r.Body<List<ReceiveMTModel>>().Select(m => m.MailerID), s.ToReceive(u), p =>
                 {
                     p.ToPostOfficeID = null;
                     s.Move(p, "2", u.PostOfficeID);
@@ -345,7 +350,7 @@ namespace MiveRel.Server
             {
                 var u = s.Me;
                 var employee = s.EmployeeOf(r.Q("EmployeeDeliveryID"), u.PostOfficeID);
-                return Done(s.MoveAll(r.Body<List<ReceiveMTModel>>().Select(m => m.MailerID), s.ToReceive(u), p =>
+                return Quiet(s.MoveAll(r.Body<List<ReceiveMTModel>>().Select(m => m.MailerID), s.ToReceive(u), p =>
                 {
                     p.ToPostOfficeID = null;
                     s.Move(p, "2", u.PostOfficeID);
@@ -597,8 +602,7 @@ namespace MiveRel.Server
                         s.Advances.Add(new Advance { DocumentID = s.NextId("TU"), DocumentDate = DateTime.Now, UserID = a.UserID, TotalAmt = a.TotalAmt, Description = a.Description });
                     }
                 }
-                // The app shows Data as what went wrong: all went through, so it is empty.
-                return new Reply(string.Empty, status == "YES" ? $"Đã duyệt {requests.Count} đề nghị tạm ứng" : $"Đã từ chối {requests.Count} đề nghị tạm ứng");
+                return Quiet(status == "YES" ? $"Đã duyệt {requests.Count} đề nghị tạm ứng" : $"Đã từ chối {requests.Count} đề nghị tạm ứng");
             });
             #endregion
 

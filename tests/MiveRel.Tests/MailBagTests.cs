@@ -113,7 +113,7 @@ namespace MiveRel.Tests
             Assert.IsType<SendMailerPage>(_app.Top);
             Assert.Equal(new[] { "MV00000002" }, Ids());
             Assert.Equal(("4", "BC201", "CT00000007"), (Parcel("MV00000003").Status, Parcel("MV00000003").ToPostOfficeID, Parcel("MV00000003").BagID));
-            Assert.EndsWith("Đã gửi 1 bưu phẩm đến Bưu cục Hải Châu (chuyến thư CT00000007)", _app.Alerts.Last());
+            Assert.DoesNotContain(_app.Alerts, a => a.StartsWith(AppDriver.Error("")));
         }
 
         [Fact]
@@ -139,6 +139,7 @@ namespace MiveRel.Tests
             Assert.IsType<ReceiveMailerPage>(_app.Top);
             Assert.Empty(Ids());
             Assert.True(_app.Find<Label>("Không có chuyến thư nào").IsVisible);
+            Assert.DoesNotContain(_app.Alerts, a => a.StartsWith(AppDriver.Error("")));
         }
 
         [Fact]
