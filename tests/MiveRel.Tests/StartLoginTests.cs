@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Content;
+using MiveRel.Droid;
 using MiveRel.Pages;
 using MiveRel.Portable.Commons;
 using Stubs;
@@ -53,14 +54,18 @@ namespace MiveRel.Tests
         }
 
         [Fact]
-        public void LoggingOut_BringsTheLoginPageBack_AndTheNextStartRemembersOfficeAndUser()
+        public void LoggingOut_BringsTheLoginPageBack_AndTheNextStartAsksAgain_RememberingOfficeAndUser()
         {
             _app.Login("phat01");
             _app.Tap("Đăng xuất", _app.Menu);
             Assert.IsType<LoginPage>(_app.Top);
             Assert.Null(CenterController.UserLogin.UserId);
 
-            _app.Restart();
+            _app.Answer("Có");
+            _app.Back();
+            Assert.Null(AndroidSystem.Top);
+            AndroidSystem.Start<MainActivity>();
+            _app.Idle();
 
             Assert.IsType<LoginPage>(_app.Top);
             Assert.Equal("BC001", _app.Find<Entry>("Bưu cục").Text);

@@ -252,6 +252,7 @@ namespace MiveRel.ViewModels
         public void Logout(Func<bool> callback)
         {
             CenterController.UserLogin = new LoginDataContract();
+            App.MENUS = new List<MenuItemViewModel>();
             Page.Navigation.PushModalAsync(new LoginPage(callback));
         }
     }
