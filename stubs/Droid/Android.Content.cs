@@ -1,5 +1,5 @@
 // Stand-in for Android.Content and Android.Content.PM (Mono.Android): Context (with its package name
-// and the notification service), Intent with string extras, BroadcastReceiver, shared preferences kept in a file per name
+// and the notification service), Intent with string extras and launch flags, BroadcastReceiver, shared preferences kept in a file per name
 // (DeviceSettings.DataFolder/shared_prefs/NAME.json), FileCreationMode and ScreenOrientation.
 using System;
 using System.Collections.Generic;
@@ -52,6 +52,13 @@ namespace Android.Content
         }
     }
 
+    [Flags]
+    public enum ActivityFlags
+    {
+        ClearTask = 32768,
+        NewTask = 268435456
+    }
+
     public class Intent
     {
         public Intent()
@@ -64,6 +71,14 @@ namespace Android.Content
         }
 
         internal Type ActivityType { get; private set; }
+
+        internal ActivityFlags Flags { get; private set; }
+
+        public Intent SetFlags(ActivityFlags flags)
+        {
+            Flags = flags;
+            return this;
+        }
 
         public Bundle Extras { get; } = new Bundle();
 

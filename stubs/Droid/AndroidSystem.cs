@@ -186,6 +186,15 @@ namespace Android.App
 
         internal static Activity Launch(Intent intent, Activity caller, int requestCode)
         {
+            // The app has one task: ClearTask finishes every activity in it first.
+            if (intent.Flags.HasFlag(ActivityFlags.ClearTask))
+            {
+                Activity[] task;
+                lock (_activities)
+                    task = _activities.ToArray();
+                foreach (Activity old in task)
+                    Finish(old);
+            }
             var activity = (Activity)Activator.CreateInstance(intent.ActivityType);
             activity.Intent = intent;
             activity.Caller = caller;

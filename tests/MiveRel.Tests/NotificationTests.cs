@@ -180,6 +180,10 @@ namespace MiveRel.Tests
             Assert.IsType<LoginPage>(_app.Top);
             _app.Login("phat01");
             Assert.IsType<HomePage>(_app.Top);
+
+            _app.Answer("Có");
+            _app.Back();
+            Assert.Null(AndroidSystem.Top);
         }
     }
 }

@@ -29,6 +29,8 @@ namespace MiveRel.Droid.Services
             App.NotificationMessage = message;
 
             var startIntent = new Intent(context, typeof(MainActivity));
+            // A fresh MainActivity in a cleared task: the one running goes, so leaving closes the app.
+            startIntent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
             var notification = new Notification.Builder(context)
                 .SetContentTitle(GlobalParameter.NOTIFY_CAPTION_STRING)
                 .SetContentText(message)
