@@ -317,6 +317,17 @@ namespace MiveRel.Tests
             Run(() => list.SendCellAppearing(((ITemplatedItemsView<Cell>)list).TemplatedItems.Last()));
         }
 
+        /// <summary>
+        /// The texts a row of a ListView (found by x:Name) shows, in the order they stand; its
+        /// check box is left out.
+        /// </summary>
+        public List<string> RowTexts(string listKey, int row)
+        {
+            var list = Find<ListView>(listKey);
+            return AndroidSystem.Invoke(() => Descendants(((ViewCell)((ITemplatedItemsView<Cell>)list).TemplatedItems[row]).View)
+                .OfType<Label>().Select(l => l.Text).Where(t => t != "☐" && t != "☑").ToList());
+        }
+
         public IList Rows(string listKey, Page page = null)
         {
             var list = Find<ListView>(listKey, page);

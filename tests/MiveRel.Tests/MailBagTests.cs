@@ -147,6 +147,8 @@ namespace MiveRel.Tests
         {
             Open(6);
             Assert.Equal(new[] { "MV00000002", "MV00000008", "MV00000009" }, Ids());
+            var row = ((CurrentMailItemViewModel)_app.Rows(null)[0]).CurrentMailer;
+            Assert.Equal(new[] { row.LText1, row.LText2, row.LText3, row.RText1, row.RText2 }, _app.RowTexts(null, 0));
 
             Select("MV00000008", "MV00000009");
             _app.Answer("Có");

@@ -45,6 +45,14 @@ namespace MiveRel.Tests
         /// <summary>
         /// The texts of the labels on the page on top.
         /// </summary>
+        /// <summary>
+        /// The row shows each text the server sent for it once, in the server's order.
+        /// </summary>
+        private void ShowsEachTextOnce(ListBaseModel row, int index)
+        {
+            Assert.Equal(new[] { row.LText1, row.LText2, row.LText3, row.RText1, row.RText2, row.RText3 }.Where(t => t != null), _app.RowTexts(null, index));
+        }
+
         private List<string> Labels()
         {
             return AndroidSystem.Invoke(() => _app.Views<Label>().Select(l => l.Text).ToList());
@@ -85,7 +93,9 @@ namespace MiveRel.Tests
         public void AdvancePayments_OpenOne_ShowsItsLinesAndAmounts()
         {
             Open(14);
-            Assert.Equal("TU00000001", _app.Rows(null).Cast<AdvancePaymentModel>().Single().DocumentID);
+            var advance = _app.Rows(null).Cast<AdvancePaymentModel>().Single();
+            Assert.Equal("TU00000001", advance.DocumentID);
+            ShowsEachTextOnce(advance, 0);
             _app.TapRow(null, 0);
 
             Assert.IsType<AdvancePaymentDetailPage>(_app.Top);
@@ -100,6 +110,7 @@ namespace MiveRel.Tests
             Open(15);
             var rows = _app.Rows(null).Cast<ApproveAPItemVM>().ToList();
             Assert.Equal(new[] { "DN00000002", "DN00000001" }, rows.Select(r => r.SendMailer.DocumentID));
+            ShowsEachTextOnce(rows[0].SendMailer, 0);
 
             _app.TapRow(null, 1);
             _app.Answer("Có");
@@ -135,7 +146,9 @@ namespace MiveRel.Tests
             Assert.IsType<SuggestAdvancePaymentPage>(_app.Top);
             var added = _app.Server.Data.AdvanceRequests.Last();
             Assert.Equal(("phat01", "PR02", 1500000m, "Công tác Đồng Nai", "W"), (added.UserID, added.PRTypeID, added.TotalAmt, added.Description, added.Status));
-            Assert.Equal(added.DocumentID, _app.Rows(null).Cast<ApproveAPItemVM>().First().SendMailer.DocumentID);
+            var own = _app.Rows(null).Cast<ApproveAPItemVM>().First().SendMailer;
+            Assert.Equal((added.DocumentID, "Công tác Đồng Nai", "Chờ duyệt"), (own.DocumentID, own.LText3, own.RText3));
+            ShowsEachTextOnce(own, 0);
             _app.Tap("Đăng xuất", _app.Menu);
             Open(15);
             Assert.Contains(_app.Rows(null).Cast<ApproveAPItemVM>(), r => r.SendMailer.DocumentID == added.DocumentID);
