@@ -547,9 +547,12 @@ namespace MiveRel.Server
                 .ToList();
         }
 
+        /// <summary>
+        /// The parcels of one key at each of two levels; an empty second key is no filter there.
+        /// </summary>
         public List<ReportModelDetail> ReportMailers(string report, string time, string scope1, string value1, string scope2, string value2) =>
             ReportParcels(report, scope1, time)
-                .Where(p => Groups(p, scope1, report, time).Any(g => g.Key == value1) && Groups(p, scope2, report, time).Any(g => g.Key == value2))
+                .Where(p => Groups(p, scope1, report, time).Any(g => g.Key == value1) && (value2.Length == 0 || Groups(p, scope2, report, time).Any(g => g.Key == value2)))
                 .OrderByDescending(p => p.Mailer.AcceptDate)
                 .Select(p => new ReportModelDetail
                 {

@@ -216,6 +216,10 @@ namespace MiveRel.Tests
             _app.TapRow(null, 0);
             _app.Find<Label>("Khách hàng: " + customers[0].First().Mailer.SenderName);
             Assert.Equal(customers[0].Select(p => p.ID).OrderBy(id => id), Rows<ReportModelDetail>().Select(r => r.ID).OrderBy(id => id));
+
+            _app.Answer("Tình trạng");
+            _app.Toolbar("Phạm vi");
+            Assert.Equal(month.Select(p => p.ID).OrderBy(id => id), Rows<ReportModelDetail>().Select(r => r.ID).OrderBy(id => id));
         }
 
         [Fact]

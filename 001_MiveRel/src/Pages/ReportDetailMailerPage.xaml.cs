@@ -156,7 +156,9 @@ namespace MiveRel.Pages
                 return;
             }
 
-            // Only Scope2 changes here. ScopeValue2 keeps the value given to the constructor.
+            // The new grouping clears the old one's value, so the page lists the parcels of its
+            // first scope and period.
+            ScopeValue2 = string.Empty;
             if (action == "Tình trạng")
             {
                 Scope2 = "TT";
