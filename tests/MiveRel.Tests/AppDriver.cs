@@ -264,7 +264,15 @@ namespace MiveRel.Tests
         /// </summary>
         public void Tap(string key, Page page = null)
         {
-            Element element = Find<Element>(key, page);
+            Tap(Find<Element>(key, page), key);
+        }
+
+        /// <summary>
+        /// Taps the view, or the nearest of its parents with a tap gesture.
+        /// </summary>
+        public void Tap(Element element, string key = null)
+        {
+            key = key ?? element.GetType().Name;
             while (!(element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any()))
             {
                 element = element.Parent;

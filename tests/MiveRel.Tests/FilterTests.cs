@@ -30,8 +30,7 @@ namespace MiveRel.Tests
         /// </summary>
         private List<string> OpenCombobox(FCombox box)
         {
-            var layer = _app.Views<View>(box).Last(v => v.GestureRecognizers.Any());
-            _app.Run(() => ((TapGestureRecognizer)layer.GestureRecognizers[0]).SendTapped(layer));
+            _app.Tap(_app.Views<View>(box).Last(v => v.GestureRecognizers.Any()));
             Assert.IsType<ListFilterPage>(_app.Top);
             return _app.Rows(null).Cast<string>().ToList();
         }

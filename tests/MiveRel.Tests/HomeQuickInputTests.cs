@@ -117,8 +117,7 @@ namespace MiveRel.Tests
             _app.Login("phat01");
             _app.OpenMenu(0);
             var delivered = store.DeliverySummary("day").Single(t => t.GroupKey == "6");
-            var tile = _app.Views<View>(_app.Find<Grid>("DeliveryGrid")).First(v => v.GestureRecognizers.Any() && _app.Views<Label>(v).Any(l => l.Text == delivered.Name));
-            _app.Run(() => ((TapGestureRecognizer)tile.GestureRecognizers[0]).SendTapped(tile));
+            _app.Tap(_app.Views<Label>(_app.Find<Grid>("DeliveryGrid")).First(l => l.Text == delivered.Name));
             var statuses = _app.Rows(null).Cast<DeliveryItemViewModel>().Select(r => store.Find(r.MailerId).Status);
             Assert.Equal(Enumerable.Repeat("6", 2), statuses);
             Assert.Equal(2, delivered.Value);
