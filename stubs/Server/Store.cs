@@ -188,10 +188,14 @@ namespace MiveRel.Server
         {
             path = path ?? Path.Combine(AppContext.BaseDirectory, "data.json");
             var root = JObject.Parse(File.ReadAllText(path));
-            var shift = DateTime.Today - root.Value<DateTime>("SeedDate").Date;
+            var now = DateTime.Now;
+            var shift = now.Date - root.Value<DateTime>("SeedDate").Date;
             foreach (var value in root.Descendants().OfType<JValue>().Where(v => v.Type == JTokenType.Date))
             {
-                value.Value = (DateTime)value.Value + shift;
+                // The seed day's hours are scaled into the part of today that has passed, so its
+                // events keep their order and day and none lies later than the server's start.
+                var date = (DateTime)value.Value + shift;
+                value.Value = date.Date == now.Date ? date.Date + date.TimeOfDay * (now.TimeOfDay / TimeSpan.FromDays(1)) : date;
             }
             var store = root.ToObject<Store>();
             foreach (var parcel in store.Parcels)
