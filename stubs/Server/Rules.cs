@@ -411,7 +411,7 @@ namespace MiveRel.Server
         public List<DBItemInfo> Summary(string type)
         {
             var u = Me;
-            var (from, to) = Period(type);
+            var (from, to) = Window(type);
             bool In(DateTime? d) => d >= from && d < to;
             var accepted = Parcels.Where(p => p.Mailer.PostOfficeAcceptID == u.PostOfficeID && In(p.Mailer.AcceptDate)).ToList();
             var book = DeliveryBook(u).Where(p => In(p.DocumentDate)).ToList();
@@ -427,7 +427,7 @@ namespace MiveRel.Server
 
         public List<DBItemInfo> DeliverySummary(string type)
         {
-            var (from, to) = Period(type);
+            var (from, to) = Window(type);
             return DeliveryBook(Me).Where(p => p.DocumentDate >= from && p.DocumentDate < to).GroupBy(p => p.Status).OrderBy(g => g.Key)
                 .Select(g => new DBItemInfo { GroupKey = g.Key, GroupName = "Phát", GroupType = type, Name = StatusName(g.Key), Value = g.Count() }).ToList();
         }
@@ -435,7 +435,7 @@ namespace MiveRel.Server
         public List<DBItemInfo> QuickInputSummary(string type, string viewType)
         {
             var u = Me;
-            var (from, to) = Period(type);
+            var (from, to) = Window(type);
             var amount = string.Equals(viewType, GlobalParameter.SUMARY_AMOUNT_TYPE_STRING, StringComparison.OrdinalIgnoreCase);
             if (!amount && !string.Equals(viewType, GlobalParameter.SUMARY_QUANTITY_TYPE_STRING, StringComparison.OrdinalIgnoreCase)
                 && !string.Equals(viewType, GlobalParameter.SUMARY_HOME_SRCEEN_STRING, StringComparison.OrdinalIgnoreCase))

@@ -339,6 +339,22 @@ namespace MiveRel.Server
         }
 
         /// <summary>
+        /// The window a Home period names, as [from, to): the lists its tiles open ask for today,
+        /// or the last 7 days, month or 3 months up to today (DeliveryPageViewModel, MailerManagementViewModel).
+        /// </summary>
+        public static (DateTime From, DateTime To) Window(string type)
+        {
+            var d = DateTime.Today;
+            switch ((type ?? string.Empty).Trim().ToLowerInvariant())
+            {
+                case "week": return (d.AddDays(-7), d.AddDays(1));
+                case "month": return (d.AddMonths(-1), d.AddDays(1));
+                case "quarter": return (d.AddMonths(-3), d.AddDays(1));
+                default: return Period(type);
+            }
+        }
+
+        /// <summary>
         /// A copy of an object as another model: properties of the same name are carried over.
         /// </summary>
         public static T Copy<T>(object source) => JObject.FromObject(source).ToObject<T>();

@@ -110,17 +110,25 @@ namespace MiveRel.Tests
         }
 
         [Fact]
-        public void Home_ADeliveryTile_ListsJustTheParcelsItCounts()
+        public void Home_ADeliveryTile_ListsJustTheParcelsItCounts_InEachPeriod()
         {
             var store = _app.Server.Data;
-            store.Parcels.Where(p => p.Status == "6").ToList().ForEach(p => p.DocumentDate = DateTime.Today.AddHours(8));
+            var delivered = store.Parcels.Where(p => p.Status == "6").ToList();
+            // A week and three months back: inside the lists' windows, outside any calendar week or quarter.
+            delivered[0].DocumentDate = DateTime.Today.AddDays(-7).AddHours(8);
+            delivered[1].DocumentDate = DateTime.Today.AddMonths(-3).AddHours(8);
             _app.Login("phat01");
             _app.OpenMenu(0);
-            var delivered = store.DeliverySummary("day").Single(t => t.GroupKey == "6");
-            _app.Tap(_app.Views<Label>(_app.Find<Grid>("DeliveryGrid")).First(l => l.Text == delivered.Name));
-            var statuses = _app.Rows(null).Cast<DeliveryItemViewModel>().Select(r => store.Find(r.MailerId).Status);
-            Assert.Equal(Enumerable.Repeat("6", 2), statuses);
-            Assert.Equal(2, delivered.Value);
+            var picker = _app.Find<Picker>("DeliveryPicker");
+            foreach (var (period, count) in new[] { ("week", 1), ("month", 1), ("quarter", 2) })
+            {
+                _app.Run(() => picker.SelectedIndex = GlobalParameter.FILTER_TYPES_VALUE.IndexOf(period));
+                Assert.Contains("Đã phát=" + count, Tiles("DeliveryGrid"));
+                _app.Tap(_app.Views<Label>(_app.Find<Grid>("DeliveryGrid")).First(l => l.Text == "Đã phát"));
+                var statuses = _app.Rows(null).Cast<DeliveryItemViewModel>().Select(r => store.Find(r.MailerId).Status);
+                Assert.Equal(Enumerable.Repeat("6", count), statuses);
+                _app.Back();
+            }
         }
 
         [Fact]
