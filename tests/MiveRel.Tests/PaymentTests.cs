@@ -67,6 +67,8 @@ namespace MiveRel.Tests
             Open(13, null);
             Assert.Contains("Còn nợ: 2 vận đơn", Labels());
             Assert.Contains("Số tiền: " + N(850000), Labels());
+            var first = _app.Rows(null).Cast<RemainingCODReceiptItemViewModel>().First().Mailer;
+            Assert.Equal(new[] { first.LText1, first.StatusName, first.LText2, first.LText3, "COD: " + N(first.CODAmount), "Thu: " + N(first.TotalReceipt) }, _app.RowTexts(null, 0));
 
             int row = _app.Rows(null).Cast<RemainingCODReceiptItemViewModel>().ToList().FindIndex(r => r.Mailer.MailerID == "MV00000012");
             _app.TapRow(null, row);

@@ -214,12 +214,15 @@ namespace MiveRel.Tests
             Assert.Equal(customers.Select(g => (g.Key, Figure(g))), Rows<ReportModel>().Select(r => (r.ID, r.No)));
 
             _app.TapRow(null, 0);
-            _app.Find<Label>("Khách hàng: " + customers[0].First().Mailer.SenderName);
+            var customer = _app.Find<Label>("Khách hàng: " + customers[0].First().Mailer.SenderName);
             Assert.Equal(customers[0].Select(p => p.ID).OrderBy(id => id), Rows<ReportModelDetail>().Select(r => r.ID).OrderBy(id => id));
+            var parcel = Rows<ReportModelDetail>()[0];
+            Assert.Equal(new[] { parcel.LText1, parcel.LText2 }, _app.RowTexts(null, 0));
 
             _app.Answer("Tình trạng");
             _app.Toolbar("Phạm vi");
             Assert.Equal(month.Select(p => p.ID).OrderBy(id => id), Rows<ReportModelDetail>().Select(r => r.ID).OrderBy(id => id));
+            Assert.Empty(customer.Text);
         }
 
         [Fact]

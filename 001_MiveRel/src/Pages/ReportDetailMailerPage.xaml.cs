@@ -156,9 +156,10 @@ namespace MiveRel.Pages
                 return;
             }
 
-            // The new grouping clears the old one's value, so the page lists the parcels of its
-            // first scope and period.
+            // The new grouping clears the old one's value and its label, so the page lists the
+            // parcels of its first scope and period.
             ScopeValue2 = string.Empty;
+            _viewModel.ScopeValue2Name = string.Empty;
             if (action == "Tình trạng")
             {
                 Scope2 = "TT";
