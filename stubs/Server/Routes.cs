@@ -617,13 +617,15 @@ namespace MiveRel.Server
                     EmployeeName = s.EmployeeName(u.EmployeeID) ?? u.Fullname, FAdm = u.IsAdmin, FValid = true, IsKTCODUser = u.IsKTCODUser
                 };
             });
-            Get(G.GET_USER_CHANGE_PASS_URL, r =>
+            Post(G.GET_USER_CHANGE_PASS_URL, r =>
             {
                 var u = s.Me;
-                Store.FailIf(r.Q("oldpass") != u.Password, "Mật khẩu cũ không đúng", "WRONG_PASS");
-                Store.FailIf(r.Q("newpass").Length == 0, "Vui lòng nhập mật khẩu mới");
-                Store.FailIf(r.Q("newpass") != r.Q("newpassconfirm"), "Mật khẩu xác nhận không khớp");
-                u.Password = r.Q("newpass");
+                var p = r.Body<Dictionary<string, string>>();
+                string Pass(string name) => p.GetValueOrDefault(name) ?? string.Empty;
+                Store.FailIf(Pass("oldpass") != u.Password, "Mật khẩu cũ không đúng", "WRONG_PASS");
+                Store.FailIf(Pass("newpass").Length == 0, "Vui lòng nhập mật khẩu mới");
+                Store.FailIf(Pass("newpass") != Pass("newpassconfirm"), "Mật khẩu xác nhận không khớp");
+                u.Password = Pass("newpass");
                 return Done("Đổi mật khẩu thành công");
             });
             #endregion

@@ -59,14 +59,15 @@ namespace MiveRel.Tests
         }
 
         [Fact]
-        public async Task ChangePass_ServerError_IsReadAsItsEnvelope_AndPasswordsAreEscaped()
+        public async Task ChangePass_ServerError_IsReadAsItsEnvelope_AndPasswordsGoInTheBody()
         {
             _server.Status = 400;
             _server.Reply = "{\"IsError\":true,\"Message\":\"Mật khẩu cũ không đúng\",\"ErrorCode\":\"WRONG_PASS\"}";
 
             var result = await _controller.ChangePassAsync("a&b", "c d#", "c d#");
 
-            Assert.Equal("GET /api/AD/UserChangePass?oldpass=a%26b&newpass=c%20d%23&newpassconfirm=c%20d%23", _server.LastRequest);
+            Assert.Equal("POST /api/AD/UserChangePass", _server.LastRequest);
+            Assert.Equal("{\"oldpass\":\"a&b\",\"newpass\":\"c d#\",\"newpassconfirm\":\"c d#\"}", _server.LastBody);
             Assert.True(result.IsError);
             Assert.Equal("Mật khẩu cũ không đúng", result.Message);
             Assert.Equal("WRONG_PASS", result.ErrorCode);

@@ -263,7 +263,7 @@ namespace MiveRel.Portable.Commons
         #region change pass
         public async Task<DataResponse<string>> ChangePassAsync(string oldpass, string newpass, string newpassconfirm)
         {
-            return await ChangePassUser(EscapeUrlValue(oldpass), EscapeUrlValue(newpass), EscapeUrlValue(newpassconfirm));
+            return await ChangePassUser(oldpass, newpass, newpassconfirm);
         }
         #endregion
     }

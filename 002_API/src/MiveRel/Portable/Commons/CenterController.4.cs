@@ -101,7 +101,7 @@ namespace MiveRel.Portable.Commons
             HttpRequestHelper<List<MailerCurrentModel>> httpRequestHelper = new HttpRequestHelper<List<MailerCurrentModel>>();
             // No format or culture is passed, so both dates are written with the current culture's
             // default date and time pattern, and the URL text varies with device settings.
-            var url = GlobalParameter.HOST +string.Format(GlobalParameter.GET_ALL_QUICK_INPUT_URL, fromDate, toDate, customerid, txtSearch, pageIndex, pageSize);
+            var url = GlobalParameter.HOST +string.Format(GlobalParameter.GET_ALL_QUICK_INPUT_URL, fromDate, toDate, customerid, EscapeUrlValue(txtSearch), pageIndex, pageSize);
 
             var rs = await httpRequestHelper.GetDataTranferAsync(url);
             return rs;

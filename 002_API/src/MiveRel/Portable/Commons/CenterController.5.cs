@@ -45,11 +45,11 @@ namespace MiveRel.Portable.Commons
         {
             HttpRequestHelper<List<MailerCurrentModel>> helper = new HttpRequestHelper<List<MailerCurrentModel>>();
             // The dates go through string.Format, so unless the URL pattern gives its own date
-            // format they are written in the device's current culture format. txtSearch and
-            // statusId are inserted exactly as passed, so callers must supply text that is already
-            // valid inside a URL.
+            // format they are written in the device's current culture format. statusId is
+            // inserted exactly as passed, so it must already be valid inside a URL; txtSearch is
+            // escaped.
             string postUrl = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_CURRENT_MAILER_PREVIEW_URL, fromDate, toDate
-                                                                 , statusId, txtSearch, pageIndex, pageSize);
+                                                                 , statusId, EscapeUrlValue(txtSearch), pageIndex, pageSize);
             DataResponse<List<MailerCurrentModel>> response = await helper.GetDataTranferAsync(postUrl);
             return response;
         }
@@ -109,10 +109,10 @@ namespace MiveRel.Portable.Commons
         {
             HttpRequestHelper<List<RemainingDeliveryDataContract>> helper = new HttpRequestHelper<List<RemainingDeliveryDataContract>>();
             // The dates and text follow the same rules as in GetAllMailerbegan: the current
-            // culture formats the dates unless the pattern sets a format, and deliveryStatus and
-            // txtSearch go in exactly as given.
+            // culture formats the dates unless the pattern sets a format, deliveryStatus goes in
+            // exactly as given, and txtSearch is escaped.
             string postUrl = GlobalParameter.HOST + string.Format(GlobalParameter.GET_REMAINING_DELIVERY_URL, fromDate, toDate
-                                                                  , deliveryStatus, txtSearch, pageIndex, pageSize);
+                                                                  , deliveryStatus, EscapeUrlValue(txtSearch), pageIndex, pageSize);
             DataResponse<List<RemainingDeliveryDataContract>> response = await helper.GetDataTranferAsync(postUrl);
             return response;
         }

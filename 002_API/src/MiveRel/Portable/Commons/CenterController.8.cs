@@ -144,8 +144,9 @@ namespace MiveRel.Portable.Commons
         public async Task<DataResponse<string>> PostChangePassword(string oldpass, string newpass, string newpassconfirm)
         {
             var httpClientHelper = new HttpRequestHelper<string>();
-            var url = GlobalParameter.HOST + string.Format(GlobalParameter.POST_CHANGE_PASS_ACCOUNT_URL, EscapeUrlValue(oldpass), EscapeUrlValue(newpass), EscapeUrlValue(newpassconfirm));
-            var dataResponse = await httpClientHelper.GetDataTranferAsync(url);
+            var url = GlobalParameter.HOST + GlobalParameter.POST_CHANGE_PASS_ACCOUNT_URL;
+            var jsonContent = JsonConvert.SerializeObject(new { oldpass, newpass, newpassconfirm });
+            var dataResponse = await httpClientHelper.PostDataTranferAsync(jsonContent, url);
             return dataResponse;
         }
     }

@@ -31,7 +31,7 @@ namespace MiveRel.Portable.Commons
 
             var httpRequestHelper = new HttpRequestHelper<List<TrackingM>>();
             string url = "";
-            url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_TRACKING_BY_DEVICE_PREVIEW_URL, deviceid, txtSearch, pageIndex, pageSize);
+            url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_TRACKING_BY_DEVICE_PREVIEW_URL, deviceid, EscapeUrlValue(txtSearch), pageIndex, pageSize);
 
             var result = await httpRequestHelper.GetDataTranferAsync(url);
             return result;
@@ -97,7 +97,7 @@ namespace MiveRel.Portable.Commons
         {
 
             var httpRequestHelper = new HttpRequestHelper<List<ReportModel>>();
-            string url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_DB_REPORT_MASTER_PREVIEW_URL, reportName, scope, time, txtSearch, pageIndex, pageSize);
+            string url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_DB_REPORT_MASTER_PREVIEW_URL, reportName, scope, time, EscapeUrlValue(txtSearch), pageIndex, pageSize);
 
             var result = await httpRequestHelper.GetDataTranferAsync(url);
             return result;
@@ -120,7 +120,7 @@ namespace MiveRel.Portable.Commons
         {
 
             var httpRequestHelper = new HttpRequestHelper<List<ReportModel>>();
-            string url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_DB_REPORT_DETAIL_PREVIEW_URL, reportName, scope1, scopevalue1, scope2, time, txtSearch, pageIndex, pageSize);
+            string url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_DB_REPORT_DETAIL_PREVIEW_URL, reportName, scope1, scopevalue1, scope2, time, EscapeUrlValue(txtSearch), pageIndex, pageSize);
 
             var result = await httpRequestHelper.GetDataTranferAsync(url);
             return result;
@@ -143,7 +143,7 @@ namespace MiveRel.Portable.Commons
         {
 
             var httpRequestHelper = new HttpRequestHelper<List<ReportModelDetail>>();
-            string url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_DB_REPORT_DETAIL_MAILER_PREVIEW_URL, reportName, scope1, scopevalue1, scope2, scopevalue2, time, txtSearch, pageIndex, pageSize);
+            string url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_DB_REPORT_DETAIL_MAILER_PREVIEW_URL, reportName, scope1, scopevalue1, scope2, scopevalue2, time, EscapeUrlValue(txtSearch), pageIndex, pageSize);
 
             var result = await httpRequestHelper.GetDataTranferAsync(url);
             return result;
@@ -164,9 +164,11 @@ namespace MiveRel.Portable.Commons
         {
 
             var httpRequestHelper = new HttpRequestHelper<string>();
-            string url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_USER_CHANGE_PASS_URL, oldpass, newpass, newpassconfirm);
+            string url = GlobalParameter.HOST + GlobalParameter.GET_USER_CHANGE_PASS_URL;
+            // The passwords go in the body, never in the address that servers and proxies log.
+            string json = JsonConvert.SerializeObject(new { oldpass, newpass, newpassconfirm });
 
-            var result = await httpRequestHelper.GetDataTranferAsync(url);
+            var result = await httpRequestHelper.PostDataTranferAsync(json, url);
             return result;
         }
         #endregion

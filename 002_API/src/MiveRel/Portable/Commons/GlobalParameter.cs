@@ -152,7 +152,7 @@ namespace MiveRel.Portable.Commons
         public static string POST_APPROVESGAP_URL = "api/AdvancePayment/approveMELNOTIX?docid={0}&approvestatus={1}";
 
         public static string GET_USER_PROFIELD_URL = "api/AD/GetUserProfield";
-        public static string GET_USER_CHANGE_PASS_URL = "api/AD/UserChangePass?oldpass={0}&newpass={1}&newpassconfirm={2}";
+        public static string GET_USER_CHANGE_PASS_URL = "api/AD/UserChangePass";
         public static string POST_CHANGE_PASS_ACCOUNT_URL = GET_USER_CHANGE_PASS_URL;
 
         public static string GET_ALL_DB_REPORT_MASTER_PREVIEW_URL = "api/DBReport/GetDBReportMaster?reportname={0}&scope={1}&time={2}&txtsearch={3}&pageindex={4}&pagesize={5}";

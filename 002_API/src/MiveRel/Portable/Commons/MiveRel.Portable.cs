@@ -16,10 +16,9 @@ namespace MiveRel.Portable.Commons {
         public async static Task<DataResponse<List<MailerCurrentModel>>> GetAcceptMailerCurrentAsync(DateTime fromDate, DateTime toDate, string customerid, string txtSearch, int pageIndex, int pageSize)
         {
             var httpHelper = new HttpRequestHelper<List<MailerCurrentModel>>();
-            // Dates are formatted into the URL with the current culture's default format, and
-            // search text is inserted without escaping, so characters such as '&' or '?' in
-            // txtSearch change the query.
-            var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_ACCEPT_MAILER_URL, fromDate, toDate, customerid, txtSearch, pageIndex, pageSize);
+            // Dates are formatted into the URL with the current culture's default format; the
+            // search text is escaped, so characters such as '&' or '?' stay part of it.
+            var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_ACCEPT_MAILER_URL, fromDate, toDate, customerid, EscapeUrlValue(txtSearch), pageIndex, pageSize);
             var r = await httpHelper.GetDataTranferAsync(id);
             return r;
         }
@@ -55,14 +54,14 @@ namespace MiveRel.Portable.Commons {
             var httpHelper = new HttpRequestHelper<List<SendMTModel>>();
             // Argument order must match the placeholder order in GET_ALL_SEND_MAILER_PREVIEW_URL;
             // swapping receiveProvince and txtSearch silently filters by the wrong field.
-            var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_SEND_MAILER_PREVIEW_URL, fromDate, toDate, receiveProvince, txtSearch, pageIndex, pageSize);
+            var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_SEND_MAILER_PREVIEW_URL, fromDate, toDate, EscapeUrlValue(receiveProvince), EscapeUrlValue(txtSearch), pageIndex, pageSize);
             var r = await httpHelper.GetDataTranferAsync(id);
             return r;
         }
         public async Task<DataResponse<List<MailerCODDelivery>>> GetAllMailerCODPreviewAsync(DateTime fromDate, DateTime toDate, string txtSearch, int pageIndex, int pageSize)
         {
             var httpHelper = new HttpRequestHelper<List<MailerCODDelivery>>();
-            var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_MAILER_COD_PREVIEW_URL, fromDate, toDate, txtSearch, pageIndex, pageSize);
+            var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_MAILER_COD_PREVIEW_URL, fromDate, toDate, EscapeUrlValue(txtSearch), pageIndex, pageSize);
             var r = await httpHelper.GetDataTranferAsync(id);
             return r;
         }
@@ -78,7 +77,7 @@ namespace MiveRel.Portable.Commons {
         {
             var httpHelper = new HttpRequestHelper<List<ReceiveMTModel>>();
 
-            var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_RECEIVE_MAILER_PREVIEW_URL, fromDate, toDate, fromPO, txtSearch, pageIndex, pageSize);
+            var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_RECEIVE_MAILER_PREVIEW_URL, fromDate, toDate, fromPO, EscapeUrlValue(txtSearch), pageIndex, pageSize);
             var r = await httpHelper.GetDataTranferAsync(id);
             return r;
         }
