@@ -458,7 +458,7 @@ namespace MiveRel.Server
             {
                 case "week": return d.Date.AddDays(-(((int)d.DayOfWeek + 6) % 7));
                 case "month": return new DateTime(d.Year, d.Month, 1);
-                case "quarter": case "quater": return new DateTime(d.Year, (d.Month - 1) / 3 * 3 + 1, 1);
+                case "quarter": return new DateTime(d.Year, (d.Month - 1) / 3 * 3 + 1, 1);
                 case "year": return new DateTime(d.Year, 1, 1);
                 default: return d.Date;
             }

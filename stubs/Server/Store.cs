@@ -330,7 +330,7 @@ namespace MiveRel.Server
                 case "lastweek": return (week.AddDays(-7), week);
                 case "month": return (month, month.AddMonths(1));
                 case "lastmonth": return (month.AddMonths(-1), month);
-                case "quarter": case "quater": return (quarter, quarter.AddMonths(3));
+                case "quarter": return (quarter, quarter.AddMonths(3));
                 case "lastquarter": return (quarter.AddMonths(-3), quarter);
                 case "year": return (year, year.AddYears(1));
                 case "lastyear": return (year.AddYears(-1), year);

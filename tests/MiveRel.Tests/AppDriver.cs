@@ -326,6 +326,17 @@ namespace MiveRel.Tests
         }
 
         /// <summary>
+        /// Scrolls a ListView (found by x:Name) to its end while the server answers nothing the app
+        /// can read, so that page fails; then the server is back.
+        /// </summary>
+        public void ScrollToEndOffline(string listKey, Page page = null)
+        {
+            GlobalParameter.HOST = Server.Host + "offline/";
+            ScrollToEnd(listKey, page);
+            Server.UseHost();
+        }
+
+        /// <summary>
         /// The texts a row of a ListView (found by x:Name) shows, in the order they stand; its
         /// check box is left out.
         /// </summary>

@@ -200,6 +200,8 @@ namespace MiveRel.Tests
             _app.Server.Data.Parcels.Last().DocumentDate = DateTime.Today.AddDays(-31);
             Open(2);
             Assert.Equal(GlobalParameter.PAGE_SIZE, Ids().Count);
+            _app.ScrollToEndOffline(null);
+            Assert.Equal(GlobalParameter.PAGE_SIZE, Ids().Count);
             _app.ScrollToEnd(null);
             Assert.Equal(28, Ids().Distinct().Count());
 

@@ -208,6 +208,12 @@ namespace MiveRel.Tests
             _app.Type("Tìm kiếm", "Cúc");
             _app.Click("Tìm");
             Assert.Equal("DN00000002", _app.Rows(null).Cast<ApproveAPItemVM>().Single().SendMailer.DocumentID);
+
+            _app.Tap("Đăng xuất", _app.Menu);
+            Open(16, "phat01");
+            _app.ScrollToEndOffline(null);
+            _app.ScrollToEnd(null);
+            Assert.Equal(27, _app.Rows(null).Cast<ApproveAPItemVM>().Select(a => a.SendMailer.DocumentID).Distinct().Count());
         }
 
         [Fact]

@@ -193,6 +193,13 @@ namespace MiveRel.Tests
         public void ReportBrowser_SummaryByScopeAndPeriod_ThenBreakdown_ThenParcels()
         {
             var (from, to) = Store.Period("month");
+            var first = _app.Server.Data.Parcels.Where(p => p.Mailer.AcceptDate >= from && p.Mailer.AcceptDate < to).OrderBy(p => p.Mailer.SenderID).First();
+            for (int i = 0; i < 20; i++)
+            {
+                var copy = Store.Copy<Parcel>(first);
+                copy.Mailer.MailerID = "MV3" + i.ToString("D7");
+                _app.Server.Data.Parcels.Add(copy);
+            }
             var month = _app.Server.Data.Parcels.Where(p => p.Mailer.AcceptDate >= from && p.Mailer.AcceptDate < to).ToList();
             string Figure(IEnumerable<Parcel> parcels) => parcels.Count() + " BP - " + Store.Money(parcels.Sum(p => p.Mailer.Amount));
 
@@ -215,12 +222,15 @@ namespace MiveRel.Tests
 
             _app.TapRow(null, 0);
             var customer = _app.Find<Label>("Khách hàng: " + customers[0].First().Mailer.SenderName);
+            _app.ScrollToEndOffline(null);
+            _app.ScrollToEnd(null);
             Assert.Equal(customers[0].Select(p => p.ID).OrderBy(id => id), Rows<ReportModelDetail>().Select(r => r.ID).OrderBy(id => id));
             var parcel = Rows<ReportModelDetail>()[0];
             Assert.Equal(new[] { parcel.LText1, parcel.LText2 }, _app.RowTexts(null, 0));
 
             _app.Answer("Tình trạng");
             _app.Toolbar("Phạm vi");
+            _app.ScrollToEnd(null);
             Assert.Equal(month.Select(p => p.ID).OrderBy(id => id), Rows<ReportModelDetail>().Select(r => r.ID).OrderBy(id => id));
             Assert.Empty(customer.Text);
         }
@@ -239,6 +249,11 @@ namespace MiveRel.Tests
             var rows = Rows<ReportModel>();
             Assert.All(rows, r => Assert.EndsWith("-01", r.ID));
             Assert.Equal(_app.Server.Data.Parcels.Count(p => p.Mailer.PostOfficeAcceptID == "BC001"), rows.Sum(r => int.Parse(r.No)));
+
+            _app.Answer("Theo quý");
+            _app.Toolbar("Thời gian");
+            Assert.NotEmpty(Rows<ReportModel>());
+            Assert.All(Rows<ReportModel>(), r => Assert.Matches("-(01|04|07|10)-01$", r.ID));
         }
 
         #endregion

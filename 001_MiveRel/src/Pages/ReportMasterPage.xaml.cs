@@ -104,7 +104,7 @@ namespace MiveRel.Pages
                     if (actiontime == "Theo ngày") { timetype = "day"; }
                     if (actiontime == "Theo tuần") { timetype = "week"; }
                     if (actiontime == "Theo tháng") { timetype = "month"; }
-                    if (actiontime == "Theo quý") { timetype = "quater"; }
+                    if (actiontime == "Theo quý") { timetype = "quarter"; }
                     if (actiontime == "Theo năm") { timetype = "year"; }
                     TimeName = actiontime;
                     _viewModel.Time = " & Thời gian: " + actiontime;

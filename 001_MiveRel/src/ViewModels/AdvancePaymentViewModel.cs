@@ -140,6 +140,7 @@ namespace MiveRel.ViewModels
 						{
 							IsNoItemInList = true;
 						}
+						_currentPageIndex--;
 						ErrorNotify(this, dataResult.Message);
 					}
 					IsBusy = false;

@@ -250,6 +250,7 @@ namespace MiveRel.ViewModels
                     {
                         IsNoItemInList = true;
                     }
+                    _currentPageIndex--;
                     ErrorNotify(this, dataResult.Message);
                 }
                 // Runs on every path so the loading popup opened above is always closed.

@@ -138,7 +138,8 @@ namespace MiveRel.ViewModels
                 return;
             }
             // Page index starts at -1 so the first call (and the first after a refresh) requests
-            // page 0; each call, including a retry after an error, advances one page.
+            // page 0; each call advances one page, and a failed page steps back so it is asked
+            // for again.
             _currentPageIndex = _currentPageIndex + 1;
 
             IsBusy = true;
@@ -202,6 +203,7 @@ namespace MiveRel.ViewModels
                     {
                         IsNoItemInList = true;
                     }
+                    _currentPageIndex = _currentPageIndex - 1;
                     ErrorNotify(this, dataResult.Message);
                 }
                 // Busy is cleared on every path inside the callback, which also hides the loading

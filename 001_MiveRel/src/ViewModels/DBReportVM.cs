@@ -164,12 +164,13 @@ namespace MiveRel.ViewModels
                 }
                 else
                 {
-                    // On error the page index has already been advanced and is not rolled back, so
-                    // the next load-more asks for the following page.
+                    // On error the page index steps back, so the next load-more asks for the
+                    // failed page again.
                     if (!isLoadMore)
                     {
                         IsNoItemInList = true;
                     }
+                    _currentPageIndex -= 1;
                     ErrorNotify(this, dataResult.Message);
                 }
                 // Cleared on every path inside the callback, including errors.
@@ -237,6 +238,7 @@ namespace MiveRel.ViewModels
                     {
                         IsNoItemInList = true;
                     }
+                    _currentPageIndex -= 1;
                     ErrorNotify(this, dataResult.Message);
                 }
                 IsBusy = false;
@@ -304,6 +306,7 @@ namespace MiveRel.ViewModels
                     {
                         IsNoItemInList = true;
                     }
+                    _currentPageIndex -= 1;
                     ErrorNotify(this, dataResult.Message);
                 }
                 IsBusy = false;

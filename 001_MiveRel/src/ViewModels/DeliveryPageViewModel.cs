@@ -189,8 +189,8 @@ namespace MiveRel.ViewModels
             if (_isEndedList)
                 return;
 
-            // The index advances before the request is made. A failed request still uses up that
-            // page index.
+            // The index advances before the request is made; a failed request gives that page
+            // index back.
             _currentPageIndex = _currentPageIndex + 1;
 
             IsBusy = true;
@@ -240,6 +240,7 @@ namespace MiveRel.ViewModels
                     if (isLoadMore == false)
                         IsNoItemInList = true;
 
+                    _currentPageIndex = _currentPageIndex - 1;
                     ErrorNotify(this, dataResult.Message);
                 }
                 IsBusy = false;

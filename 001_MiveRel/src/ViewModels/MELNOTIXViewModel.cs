@@ -167,6 +167,7 @@ namespace MiveRel.ViewModels
                         IsNoItemInList = true;
                     }
 
+                    _currentPageIndex--;
                     ErrorNotify(this, dataResult.Message);
                 }
 

@@ -198,6 +198,7 @@ namespace MiveRel.ViewModels
                     {
                         this.IsNoItemInList = true;
                     }
+                    this._currentPageIndex--;
                     this.ErrorNotify(this, dataResult.Message);
                 }
 

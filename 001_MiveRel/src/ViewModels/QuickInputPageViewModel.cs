@@ -213,6 +213,7 @@ namespace MiveRel.ViewModels
                         {
                             this.IsNoItemInList = true;
                         }
+                        _currentPageIndex--;
                         ErrorNotify(this, dataResult.Message);
 
                     }

@@ -147,10 +147,11 @@ namespace MiveRel.ViewModels
                 }
                 else
                 {
-                    // On an API error the page index has already advanced, so the next load-more
-                    // asks for the page after the one that failed.
+                    // On an API error the page index steps back, so the next load-more asks for
+                    // the page that failed.
                     if (!isLoadMore)
                         IsNoItemInList = true;
+                    this._currentPageIndex -= 1;
                     ErrorNotify(this, dataResult.Message);
                 }
 

@@ -161,8 +161,8 @@ namespace MiveRel.ViewModels
                 return;
             }
 
-            // The index advances before the request, so a failed request still moves on and the
-            // next load asks for the following page.
+            // The index advances before the request; a failed request steps it back, so the next
+            // load asks for that page again.
             _currentPageIndex++;
 
             IsBusy = true;
@@ -229,6 +229,7 @@ namespace MiveRel.ViewModels
                         IsNoItemInList = true;
                     }
 
+                    _currentPageIndex--;
                     ErrorNotify(this, dataResult.Message);
                 }
 

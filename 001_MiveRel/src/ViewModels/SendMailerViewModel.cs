@@ -186,6 +186,7 @@ namespace MiveRel.ViewModels
                         IsNoItemInList = true;
                     }
 
+                    _currentPageIndex--;
                     ErrorNotify(this, dataResult.Message);
                 }
 

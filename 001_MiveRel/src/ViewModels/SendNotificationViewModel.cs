@@ -25,7 +25,7 @@ namespace MiveRel.ViewModels
                 return;
             }
 
-            // Advanced before the request, so an error skips this page on the next load-more.
+            // Advanced before the request; an error steps it back for the next load-more.
             _currentPageIndex++;
 
             IsBusy = true;
@@ -91,6 +91,7 @@ namespace MiveRel.ViewModels
                         IsNoItemInList = true;
                     }
 
+                    _currentPageIndex--;
                     ErrorNotify(this, dataResult.Message);
                 }
 

@@ -321,8 +321,8 @@ namespace MiveRel.ViewModels {
             }
             // Once the end is reached, calls without refresh do nothing.
             if (!_isEndedList) {
-                // Advanced before the request and not rolled back on error, so the next load asks
-                // for the following page.
+                // Advanced before the request and rolled back on error, so the next load asks
+                // for the failed page again.
                 _currentPageIndex++;
                 IsBusy = true;
                 // Hide the empty-list prompt while a page is loading.
@@ -363,6 +363,7 @@ namespace MiveRel.ViewModels {
                         if (!isLoadMore) {
                             IsNoItemInList = true;
                         }
+                        _currentPageIndex--;
                         ErrorNotify(this, dataResult.Message);
                     }
                     // Cleared on every outcome, which also hides the loading popup.
