@@ -326,17 +326,6 @@ namespace MiveRel.Tests
         }
 
         /// <summary>
-        /// Scrolls a ListView (found by x:Name) to its end while the server answers nothing the app
-        /// can read, so that page fails; then the server is back.
-        /// </summary>
-        public void ScrollToEndOffline(string listKey, Page page = null)
-        {
-            GlobalParameter.HOST = Server.Host + "offline/";
-            ScrollToEnd(listKey, page);
-            Server.UseHost();
-        }
-
-        /// <summary>
         /// The texts a row of a ListView (found by x:Name) shows, in the order they stand; its
         /// check box is left out.
         /// </summary>
@@ -359,6 +348,17 @@ namespace MiveRel.Tests
         public void Back()
         {
             Run(() => (Root.Navigation.ModalStack.LastOrDefault() ?? Root).SendBackButtonPressed());
+        }
+
+        /// <summary>
+        /// Does what the action does while the server answers nothing the app can read, so each
+        /// request fails; then the server is back.
+        /// </summary>
+        public void Offline(Action action)
+        {
+            GlobalParameter.HOST = Server.Host + "offline/";
+            action();
+            Server.UseHost();
         }
 
         /// <summary>

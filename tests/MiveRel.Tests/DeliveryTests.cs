@@ -161,7 +161,10 @@ namespace MiveRel.Tests
             _app.Answer("Chuyển thư");
             TapIcon("MV00000010");
             Assert.IsType<SelectEmployeePage>(_app.Top);
+            _app.Pick("Bưu cục", "Bưu cục Quận 3");
+            _app.Pick("Nhân viên nhận", "NV011");
             _app.Pick("Bưu cục", "Bưu cục Quận 1");
+            Assert.DoesNotContain("NV011-Võ Thị Hoa", _app.Views<Label>().Select(l => l.Text));
             _app.Toolbar("Lưu");
             Assert.Equal(AppDriver.Error("Vui lòng chọn nhân viên nhận!"), _app.Alerts.Last());
             _app.Pick("Nhân viên nhận", "NV004");
@@ -200,7 +203,7 @@ namespace MiveRel.Tests
             _app.Server.Data.Parcels.Last().DocumentDate = DateTime.Today.AddDays(-31);
             Open(2);
             Assert.Equal(GlobalParameter.PAGE_SIZE, Ids().Count);
-            _app.ScrollToEndOffline(null);
+            _app.Offline(() => _app.ScrollToEnd(null));
             Assert.Equal(GlobalParameter.PAGE_SIZE, Ids().Count);
             _app.ScrollToEnd(null);
             Assert.Equal(28, Ids().Distinct().Count());

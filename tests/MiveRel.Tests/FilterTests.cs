@@ -1,3 +1,4 @@
+using API.Models;
 using MiveRel.FilterControls;
 using MiveRel.Pages;
 using Stubs;
@@ -38,6 +39,7 @@ namespace MiveRel.Tests
         [Fact]
         public void Filter_ShowsThePagesControls_AndAProvinceNarrowsTheDistricts()
         {
+            _app.Server.Data.Districts.Insert(3, new DistrictCBX { DistrictID = "003", DistrictName = "Quận Ba Dinh", ProvinceID = "01" });
             _app.Login();
             var filter = OpenFilter(1);
             Assert.Equal(new[] { "Tỉnh/TP", "Quận/Huyện", "Từ ngày", "Đến ngày", "Số bưu phẩm" }, _app.Views<Label>(filter).Select(l => l.Text).Where(t => t != null && t != "▼"));

@@ -275,7 +275,7 @@ namespace MiveRel.Tests
             ListTab();
             Assert.Equal(GlobalParameter.PAGE_SIZE, ListIds().Count);
 
-            _app.ScrollToEndOffline(null);
+            _app.Offline(() => _app.ScrollToEnd(null));
             _app.ScrollToEnd(null);
             var entered = store.Parcels.Where(p => p.Status == "0" && p.Mailer.PostOfficeAcceptID == "BC001" && p.Mailer.AcceptDate >= DateTime.Today.AddDays(-7));
             Assert.Equal(entered.Select(p => p.ID).OrderBy(id => id), ListIds().OrderBy(id => id));

@@ -265,7 +265,7 @@ namespace MiveRel.Tests
             AddCopies("MV00000008", 24, "MV3");
             _app.OpenMenu(6);
             Assert.Equal(20, Ids().Count);
-            _app.ScrollToEndOffline(null);
+            _app.Offline(() => _app.ScrollToEnd(null));
             _app.ScrollToEnd(null);
             Assert.Equal(27, Ids().Distinct().Count());
             _app.Type("Tìm kiếm", "Tranh sơn mài");
@@ -274,7 +274,7 @@ namespace MiveRel.Tests
 
             AddCopies("MV00000005", 24, "MV5");
             _app.OpenMenu(5);
-            _app.ScrollToEndOffline(null);
+            _app.Offline(() => _app.ScrollToEnd(null));
             _app.ScrollToEnd(null);
             Assert.Equal(26, Ids().Distinct().Count());
         }

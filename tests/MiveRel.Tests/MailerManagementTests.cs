@@ -208,7 +208,7 @@ namespace MiveRel.Tests
             }
             _app.Toolbar("Trong tháng");
             Assert.Equal(GlobalParameter.PAGE_SIZE, Listed().Count);
-            _app.ScrollToEndOffline(null);
+            _app.Offline(() => _app.ScrollToEnd(null));
             _app.ScrollToEnd(null);
             Assert.Equal(24, Listed().Distinct().Count());
 

@@ -138,7 +138,7 @@ namespace MiveRel.Tests
             _app.Login("phat01");
             _app.OpenMenu(12);
             Assert.Equal(20, Rows().Count);
-            _app.ScrollToEndOffline(null);
+            _app.Offline(() => _app.ScrollToEnd(null));
             _app.ScrollToEnd(null);
             Assert.Equal(28, Rows().Count);
             _app.Toolbar("Làm mới");

@@ -211,7 +211,7 @@ namespace MiveRel.Tests
 
             _app.Tap("Đăng xuất", _app.Menu);
             Open(16, "phat01");
-            _app.ScrollToEndOffline(null);
+            _app.Offline(() => _app.ScrollToEnd(null));
             _app.ScrollToEnd(null);
             Assert.Equal(27, _app.Rows(null).Cast<ApproveAPItemVM>().Select(a => a.SendMailer.DocumentID).Distinct().Count());
         }

@@ -1,5 +1,7 @@
+using Acr.UserDialogs;
 using API.Models;
 using MiveRel.Pages;
+using MiveRel.Portable.Commons;
 using MiveRel.Server;
 using Stubs;
 using Xamarin.Forms;
@@ -116,6 +118,14 @@ namespace MiveRel.Tests
             Assert.Equal(AppDriver.Error("Bưu phẩm VN555666777VN đã có trong danh sách theo dõi"), _app.Alerts.Last());
             Assert.IsType<AddingMailerTracking>(_app.Top);
             Assert.Single(Stored());
+
+            _app.Back();
+            _app.Offline(() => _app.Toolbar("Thêm"));
+            _app.Type("txtMailerID", "VN111222333VN");
+            _app.Click("Lưu");
+            Assert.Equal(AppDriver.Error(ExtendedType.PROVIDER_TYPE), _app.Alerts.Last());
+            Assert.False(UserDialogs.IsLoading);
+            Assert.Single(Stored());
         }
 
         #endregion
@@ -222,7 +232,7 @@ namespace MiveRel.Tests
 
             _app.TapRow(null, 0);
             var customer = _app.Find<Label>("Khách hàng: " + customers[0].First().Mailer.SenderName);
-            _app.ScrollToEndOffline(null);
+            _app.Offline(() => _app.ScrollToEnd(null));
             _app.ScrollToEnd(null);
             Assert.Equal(customers[0].Select(p => p.ID).OrderBy(id => id), Rows<ReportModelDetail>().Select(r => r.ID).OrderBy(id => id));
             var parcel = Rows<ReportModelDetail>()[0];

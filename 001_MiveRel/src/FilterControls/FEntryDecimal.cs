@@ -43,9 +43,10 @@ namespace MiveRel.FilterControls
 
         public object GetValue()
         {
-            // Throws when Text is empty, null or not a number in the current culture, so an
-            // optional empty field fails here even after Validate passes.
-            return decimal.Parse(Text);
+            // Empty text, or text that is not a number in the current culture, gives no value, so
+            // an optional empty field reads as null.
+            decimal value;
+            return decimal.TryParse(Text, out value) ? (object)value : null;
         }
 
         public void SetValue(object value)

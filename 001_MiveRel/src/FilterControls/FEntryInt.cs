@@ -42,8 +42,9 @@ namespace MiveRel.FilterControls
 
         public object GetValue()
         {
-            // Throws on empty text, decimals such as "1.5", or values outside Int32 range.
-            return int.Parse(Text);
+            // Empty text, decimals such as "1.5" and values outside Int32 range give no value.
+            int value;
+            return int.TryParse(Text, out value) ? (object)value : null;
         }
 
         public void SetValue(object value)

@@ -265,9 +265,11 @@ namespace MiveRel.Pages
                 // The flag is only cleared after the push has been awaited.
                 _isNavigate = false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                // A failed push says why and leaves the tiles tappable again.
+                _isNavigate = false;
+                CommonHelper.ShowMessage("Lỗi", ex.Message, this);
             }
         }
 

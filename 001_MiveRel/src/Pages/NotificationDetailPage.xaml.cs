@@ -1,5 +1,6 @@
 using API.Models;
 using System;
+using System.Linq;
 using MiveRel.Commons;
 using MiveRel.Portable.Commons;
 using MiveRel.ViewModels;
@@ -49,9 +50,12 @@ namespace MiveRel.Pages
             base.OnDisappearing();
 
             _timer.Stop();
-            // The timer is stopped and disposed when the page leaves the screen, so polling ends
-            // with it.
-            _timer.Dispose();
+            // Polling stops while the page is off screen and starts again in OnAppearing; the
+            // timer is disposed only once the page has left the navigation stack.
+            if (!Navigation.NavigationStack.Contains(this))
+            {
+                _timer.Dispose();
+            }
         }
 
         protected override void OnAppearing()

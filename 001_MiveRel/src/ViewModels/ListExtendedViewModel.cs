@@ -24,10 +24,10 @@ namespace MiveRel.ViewModels
         }
 
         /// <summary>
-        /// Maps the accent-free, lower-cased text to the original item so search can ignore
-        /// Vietnamese accents and case.
+        /// Pairs the accent-free, lower-cased text with the original item so search can ignore
+        /// Vietnamese accents and case; two items that differ only by those are both kept.
         /// </summary>
-        Dictionary<string, string> _searchData = new Dictionary<string, string>();
+        List<KeyValuePair<string, string>> _searchData = new List<KeyValuePair<string, string>>();
 
         public ListExtendedViewModel()
         {
@@ -36,12 +36,13 @@ namespace MiveRel.ViewModels
 
         public void LoadData(List<string> data)
         {
+            // A second load replaces the first rather than adding the items again.
+            Datas.Clear();
+            _searchData.Clear();
             foreach (var item in data)
             {
                 Datas.Add(item);
-                // Dictionary.Add throws on a duplicate key, so two items that differ only by
-                // accents or case cannot both be loaded.
-                _searchData.Add(StringUtil.RemoveSign4VietnameseString(item).ToLower(), item);
+                _searchData.Add(new KeyValuePair<string, string>(StringUtil.RemoveSign4VietnameseString(item).ToLower(), item));
             }
         }
 

@@ -780,8 +780,8 @@ namespace MiveRel.ViewModels
 
         /// <summary>
         /// Precondition: Lenght, Width, Height and Weight must hold decimal text, or decimal.Parse
-        /// throws. Every picker value must also be a key of its dictionary, or the indexer throws
-        /// KeyNotFoundException.
+        /// throws. Every other picker value must also be a key of its dictionary, or the indexer
+        /// throws KeyNotFoundException; a district or ward that is not one gives no price.
         /// </summary>
         public async Task CaculatorPriceAsync()
         {
@@ -810,8 +810,14 @@ namespace MiveRel.ViewModels
                 decimal weight = this.WeightTotal;
                 string mailerID = this.MailerId;
                 string receiveProvinceID = this._postOfficeDic[this.PostOfficeReceive].ProvinceID;
-                string districtID = this._districtsDic[this.District];
-                string wardID = this._wardsDic[this.Ward];
+                // A new province or district clears District and Ward; until they are chosen
+                // again there is no price.
+                string districtID, wardID;
+                if (!this._districtsDic.TryGetValue(this.District ?? string.Empty, out districtID) || !this._wardsDic.TryGetValue(this.Ward ?? string.Empty, out wardID))
+                {
+                    this.CurrentQuickInputModel = null;
+                    return;
+                }
 
                 var quickInputModel = new QuickInputModel
                 {

@@ -114,9 +114,8 @@ namespace MiveRel.ViewModels
                 // The old employee list and choice are dropped before the request, so a failed
                 // load leaves both empty rather than stale.
                 _employeesDic.Clear();
-                // Writes the field directly, so no change notification is raised for the cleared
-                // employee.
-                this._employee = string.Empty;
+                // Through the property, so the page stops showing the cleared employee too.
+                this.Employee = string.Empty;
                 // Throws if PostOffice is not a key of the office map; the catch turns that into
                 // an error message.
                 var dataResponse = await App.Controller.LoadEmployeeAsync(_postOfficesDic[this.PostOffice]);

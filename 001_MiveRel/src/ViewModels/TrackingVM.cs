@@ -262,9 +262,11 @@ namespace MiveRel.ViewModels {
             track.MailerID = mailerid;
             track.DeviceID = deviceid;
             track.Title = title;
-            // ProviderID must be a key of the loaded providers. A null or unknown value makes this
-            // lookup throw before any request is sent.
-            track.ProviderID = _ProviderDic[ProviderID];
+            // A null or unknown ProviderID (no provider loaded or chosen) sends no provider, and the
+            // server's answer is shown.
+            string providerId;
+            _ProviderDic.TryGetValue(ProviderID ?? string.Empty, out providerId);
+            track.ProviderID = providerId;
 
             var dataResult = await App.Controller.PostAddTrackingAsync(track);
             // The popup closes before the outcome is reported, on success and on error.
