@@ -44,6 +44,7 @@ namespace MiveRel.Droid
                 // Activity by then; Forms.Init runs further down.
                 UserDialogs.Init(() => (Activity)Forms.Context);
                 MobileBarcodeScanner.Initialize(Application);
+                AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironment_UnhandledExceptionRaiser;
                 AndroidEnvironment.UnhandledExceptionRaiser += AndroidEnvironment_UnhandledExceptionRaiser;
                 
                 // On a second OnCreate the resolver is already set, so only the registered app is
@@ -101,6 +102,7 @@ namespace MiveRel.Droid
                 base.OnCreate(bundle);
                 UserDialogs.Init(() => (Activity)Forms.Context);
                 MobileBarcodeScanner.Initialize(Application);
+                AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironment_UnhandledExceptionRaiser;
                 AndroidEnvironment.UnhandledExceptionRaiser += AndroidEnvironment_UnhandledExceptionRaiser;
 
                 if (!Resolver.IsSet)
@@ -130,6 +132,7 @@ namespace MiveRel.Droid
                 }
 
                 Forms.Init(this, bundle);
+                ImageCircleRenderer.Init();
 
                 try
                 {
@@ -212,9 +215,10 @@ namespace MiveRel.Droid
 
         /// <summary>
         /// Marking the exception handled keeps the process alive, and it is reported as a warning
-        /// rather than a crash.
+        /// rather than a crash. Static, so a recreated activity replaces the handler rather than
+        /// adding one and keeping the old activity alive.
         /// </summary>
-        void AndroidEnvironment_UnhandledExceptionRaiser(object sender, RaiseThrowableEventArgs e)
+        static void AndroidEnvironment_UnhandledExceptionRaiser(object sender, RaiseThrowableEventArgs e)
         {
             // simply sets e.Handled = true
             e.Handled = true;

@@ -151,6 +151,10 @@ namespace MiveRel.Pages
                 {
                     result = (await _viewModel.RejectMailer(data.MailerId));
                 }
+                else
+                {
+                    return;
+                }
 
                 CommonHelper.ShowMessage(GlobalParameter.NOTIFY_CAPTION_STRING, result, this);
 

@@ -159,6 +159,10 @@ namespace MiveRel.Pages
 				{
 					message = await this._viewModel.RejectMailer(data.MailerId);
 				}
+				else
+				{
+					return;
+				}
 
 				CommonHelper.ShowMessage(GlobalParameter.NOTIFY_CAPTION_STRING, message, this);
 			}

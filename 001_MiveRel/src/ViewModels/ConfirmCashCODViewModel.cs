@@ -145,6 +145,7 @@ namespace MiveRel.ViewModels
             {
                 _signatureStream = new FileStream(ImageSignPath, FileMode.Open);
                 this._signingImageUrl = await UploadPictureAsync(this._signatureStream);
+                _signatureStream.Dispose();
             }
 
             // ValidateData returns true when something is missing, so the post runs only when it
