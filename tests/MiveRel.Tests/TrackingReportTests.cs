@@ -203,14 +203,15 @@ namespace MiveRel.Tests
         public void ReportBrowser_SummaryByScopeAndPeriod_ThenBreakdown_ThenParcels()
         {
             var (from, to) = Store.Period("month");
-            var first = _app.Server.Data.Parcels.Where(p => p.Mailer.AcceptDate >= from && p.Mailer.AcceptDate < to).OrderBy(p => p.Mailer.SenderID).First();
+            bool InMonth(Parcel p) => p.Mailer.AcceptDate >= from && p.Mailer.AcceptDate < to;
+            var first = _app.Server.Data.Parcels.Where(InMonth).OrderBy(p => p.Mailer.SenderID).First();
             for (int i = 0; i < 20; i++)
             {
                 var copy = Store.Copy<Parcel>(first);
                 copy.Mailer.MailerID = "MV3" + i.ToString("D7");
                 _app.Server.Data.Parcels.Add(copy);
             }
-            var month = _app.Server.Data.Parcels.Where(p => p.Mailer.AcceptDate >= from && p.Mailer.AcceptDate < to).ToList();
+            var month = _app.Server.Data.Parcels.Where(InMonth).ToList();
             string Figure(IEnumerable<Parcel> parcels) => parcels.Count() + " BP - " + Store.Money(parcels.Sum(p => p.Mailer.Amount));
 
             Open(18);
