@@ -51,6 +51,7 @@ namespace MiveRel.Tests
             _app.TapRow(null, 1);
             _app.WaitFor(() => ((IFBaseControl)boxes[0]).GetValue().Equals("01"));
             Assert.Same(filter, _app.Top);
+            _app.WaitFor(() => boxes[1].DataSourceList.Any());
             Assert.Equal(store.Districts.Where(d => d.ProvinceID == "01").Select(d => d.DistrictName), OpenCombobox(boxes[1]));
 
             filter = OpenFilter(2);
