@@ -219,7 +219,7 @@ namespace MiveRel.Server
             Get(G.GET_MAILER_TYPES_URL, r => s.MailerTypes);
             Get(G.GET_PRODUCT_TYPES_URL, r => s.ProductTypes);
             Get(G.GET_SERVICES_URL, r => s.Services);
-            Get(G.GET_PR_TYPES_MELNOTIX_URL, r => s.PRTypes);
+            Get(G.GET_PR_TYPES_SGAP_URL, r => s.PRTypes);
             Get(G.GET_PROVIDER_TRACKING_URL, r => s.Providers);
             Get(G.GET_COD_TYPES_URL, r => s.CODTypes);
             Get(G.GET_CASH_PAYMENT_URL, r => s.CashPayments);

@@ -149,12 +149,12 @@ namespace MiveRel.Tests
         public async Task ApprovedRequest_LeavesThePendingList_AndBecomesTheEmployeesAdvancePayment()
         {
             await _server.LoginAsync("phat01");
-            var notAllowed = await _controller.ApproveMELNOTIXAsync("DN00000001", "YES");
+            var notAllowed = await _controller.ApproveSGAdvancePaymentAsync("DN00000001", "YES");
             await _server.LoginAsync();
 
             var pending = (await _controller.GetAllSGAdvancePaymentPreviewAsync("", 0, 20)).Data;
-            var approved = await _controller.ApproveMELNOTIXAsync("DN00000001", "YES");
-            var again = await _controller.ApproveMELNOTIXAsync("DN00000001", "NO");
+            var approved = await _controller.ApproveSGAdvancePaymentAsync("DN00000001", "YES");
+            var again = await _controller.ApproveSGAdvancePaymentAsync("DN00000001", "NO");
             var pendingAfter = (await _controller.GetAllSGAdvancePaymentPreviewAsync("", 0, 20)).Data;
             await _server.LoginAsync("phat01");
             var advances = (await _controller.GetAllAdvancePaymentPreviewAsync("", 0, 20)).Data;

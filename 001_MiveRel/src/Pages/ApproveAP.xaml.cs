@@ -37,7 +37,7 @@ namespace MiveRel.Pages
                 string textError = string.Empty;
                 // "YES" approves the selected requests. An empty or null result is treated as
                 // success; any other text is shown as an error.
-                textError = await _viewModel.ApproveMELNOTIXAsync("YES");
+                textError = await _viewModel.ApproveSGAdvancePaymentAsync("YES");
                 if (!string.IsNullOrEmpty(textError))
                 {
                     CommonHelper.ShowMessage(Portable.Commons.GlobalParameter.ERROR_CAPTION_STRING, textError, this);
@@ -55,7 +55,7 @@ namespace MiveRel.Pages
             {
                 string textError = string.Empty;
                 // "NO" rejects through the same call used for approval.
-                textError = await _viewModel.ApproveMELNOTIXAsync("NO");
+                textError = await _viewModel.ApproveSGAdvancePaymentAsync("NO");
                 if (!string.IsNullOrEmpty(textError))
                 {
                     CommonHelper.ShowMessage(Portable.Commons.GlobalParameter.ERROR_CAPTION_STRING, textError, this);

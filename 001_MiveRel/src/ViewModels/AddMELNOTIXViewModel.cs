@@ -93,7 +93,7 @@ namespace MiveRel.ViewModels
 			CommonHelper.ShowLoadingPopup("Đang tải...");
 			try
 			{
-				DataResponse<List<ValueListCBX>> dataResult = await App.Controller.LoadPRTypesMELNOTIXAsync();
+				DataResponse<List<ValueListCBX>> dataResult = await App.Controller.LoadPRTypesSGAPAsync();
 				if (!dataResult.IsError)
 				{
 					List<ValueListCBX> PRTypeList = dataResult.Data;
@@ -154,7 +154,7 @@ namespace MiveRel.ViewModels
 				TimeToReturn = TimeToReturn,
 				Description = Description
 			};
-			DataResponse<string> dataResult = await App.Controller.PostSaveMELNOTIXAsync(sendData);
+			DataResponse<string> dataResult = await App.Controller.PostSaveSGAdvancePaymentAsync(sendData);
 
 			CommonHelper.HideLoadingPopup();
 			if (!dataResult.IsError)

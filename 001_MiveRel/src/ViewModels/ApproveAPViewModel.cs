@@ -162,7 +162,7 @@ namespace MiveRel.ViewModels
         /// Returns the service data, the service error message, or a prompt to select a document.
         /// The caller gets one string in all three cases.
         /// </summary>
-        public async Task<string> ApproveMELNOTIXAsync(string approvestatus)
+        public async Task<string> ApproveSGAdvancePaymentAsync(string approvestatus)
         {
             IsBusy = true;
             string result = string.Empty;
@@ -172,7 +172,7 @@ namespace MiveRel.ViewModels
                 // Sends the selected document IDs as one comma-separated string, so IDs 12 and 40
                 // become "12,40".
                 var docids = string.Join(",", selectedItem.Select(x => x.DocumentID.ToString()).ToArray());
-                var dataResult = await App.Controller.ApproveMELNOTIXAsync(docids, approvestatus);
+                var dataResult = await App.Controller.ApproveSGAdvancePaymentAsync(docids, approvestatus);
                 if (!dataResult.IsError)
                 {
                     result = dataResult.Data;

@@ -192,7 +192,7 @@ namespace MiveRel.ViewModels {
         public async Task LoadProviderService() {
             CommonHelper.ShowLoadingPopup("Đang tải...");
             try {
-                DataResponse<List<ValueListCBX>> dataResult = await App.Controller.LoadProviderMELNOTIXAsync();
+                DataResponse<List<ValueListCBX>> dataResult = await App.Controller.LoadProviderTrackingAsync();
                 if (!dataResult.IsError) {
                     var data = dataResult.Data;
                     foreach (var item in data) {

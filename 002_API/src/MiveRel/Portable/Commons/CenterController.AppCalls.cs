@@ -203,7 +203,7 @@ namespace MiveRel.Portable.Commons
         }
 
 
-        public async Task<DataResponse<string>> PostSaveMELNOTIXAsync(AddSGAdvancePaymentModel data)
+        public async Task<DataResponse<string>> PostSaveSGAdvancePaymentAsync(AddSGAdvancePaymentModel data)
         {
             return await CreateServiceAdvancePaymentAsync(data);
         }
@@ -249,7 +249,7 @@ namespace MiveRel.Portable.Commons
             return await GetAllApproveSGAdvancePaymetEmpAsync(txtSearch, pageIndex, pageSize);
         }
 
-        public async Task<DataResponse<string>> ApproveMELNOTIXAsync(string documentid,string approvestatus)
+        public async Task<DataResponse<string>> ApproveSGAdvancePaymentAsync(string documentid,string approvestatus)
         {
             return await PostApproveSGAdvancePaymentAsync(documentid, approvestatus);
         }

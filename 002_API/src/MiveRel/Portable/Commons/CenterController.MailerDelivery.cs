@@ -41,7 +41,7 @@ namespace MiveRel.Portable.Commons
             return response;
         }
 
-        public async Task<DataResponse<List<MailerCurrentModel>>> GetAllMailerbegan(DateTime fromDate, DateTime toDate, string statusId, string txtSearch, int pageIndex, int pageSize)
+        public async Task<DataResponse<List<MailerCurrentModel>>> GetAllCurrentMailer(DateTime fromDate, DateTime toDate, string statusId, string txtSearch, int pageIndex, int pageSize)
         {
             HttpRequestHelper<List<MailerCurrentModel>> helper = new HttpRequestHelper<List<MailerCurrentModel>>();
             // The dates go through string.Format, so unless the URL pattern gives its own date
@@ -108,7 +108,7 @@ namespace MiveRel.Portable.Commons
         public async Task<DataResponse<List<RemainingDeliveryDataContract>>> GetRemainingDelivery(DateTime fromDate, DateTime toDate, string deliveryStatus, string txtSearch, int pageIndex, int pageSize)
         {
             HttpRequestHelper<List<RemainingDeliveryDataContract>> helper = new HttpRequestHelper<List<RemainingDeliveryDataContract>>();
-            // The dates and text follow the same rules as in GetAllMailerbegan: the current
+            // The dates and text follow the same rules as in GetAllCurrentMailer: the current
             // culture formats the dates unless the pattern sets a format, deliveryStatus goes in
             // exactly as given, and txtSearch is escaped.
             string postUrl = GlobalParameter.HOST + string.Format(GlobalParameter.GET_REMAINING_DELIVERY_URL, fromDate, toDate

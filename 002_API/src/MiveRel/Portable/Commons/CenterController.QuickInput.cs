@@ -67,15 +67,15 @@ namespace MiveRel.Portable.Commons
             return rs;
         }
 
-        public async Task<DataResponse<List<ValueListCBX>>> Get_Pr_Types_Melnotix()
+        public async Task<DataResponse<List<ValueListCBX>>> GetPRTypesSGAP()
         {
             HttpRequestHelper<List<ValueListCBX>> httpRequestHelper = new HttpRequestHelper<List<ValueListCBX>>();
-            var url = GlobalParameter.HOST + GlobalParameter.GET_PR_TYPES_MELNOTIX_URL;
+            var url = GlobalParameter.HOST + GlobalParameter.GET_PR_TYPES_SGAP_URL;
             var rs = await httpRequestHelper.GetDataTranferAsync(url);
             return rs;
         }
 
-        public async Task<DataResponse<List<ValueListCBX>>> GetProduct_Tracking()
+        public async Task<DataResponse<List<ValueListCBX>>> GetProviderTracking()
         {
             HttpRequestHelper<List<ValueListCBX>> httpRequestHelper = new HttpRequestHelper<List<ValueListCBX>>();
             var url = GlobalParameter.HOST + GlobalParameter.GET_PROVIDER_TRACKING_URL;

@@ -114,14 +114,14 @@ namespace MiveRel.Portable.Commons
         }
 
 
-        public async Task<DataResponse<List<ValueListCBX>>> LoadPRTypesMELNOTIXAsync()
+        public async Task<DataResponse<List<ValueListCBX>>> LoadPRTypesSGAPAsync()
         {
-            return await Get_Pr_Types_Melnotix();
+            return await GetPRTypesSGAP();
         }
 
-        public async Task<DataResponse<List<ValueListCBX>>> LoadProviderMELNOTIXAsync()
+        public async Task<DataResponse<List<ValueListCBX>>> LoadProviderTrackingAsync()
         {
-            return await GetProduct_Tracking();
+            return await GetProviderTracking();
         }
 
         public async Task<DataResponse<List<ServiceCBX>>> LoadServicesAsync()
@@ -243,7 +243,7 @@ namespace MiveRel.Portable.Commons
 
         public async Task<DataResponse<List<MailerCurrentModel>>> GetAllCurrentMailerPreviewAsync(DateTime fromDate, DateTime toDate, string statusId = null, string txtSearch = null, int pageIndex = 0, int pageSize = 30)
         {
-            return await GetAllMailerbegan(fromDate, toDate, statusId, txtSearch, pageIndex, pageSize);
+            return await GetAllCurrentMailer(fromDate, toDate, statusId, txtSearch, pageIndex, pageSize);
         }
 
         public async Task<DataResponse<string>> UpdateMailerAsync(MailerModel dataObject)

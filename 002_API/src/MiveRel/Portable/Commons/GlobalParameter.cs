@@ -34,7 +34,7 @@ namespace MiveRel.Portable.Commons
         public static string GET_SERVICE_TYPES_URL = "api/common/GetServiceTypes";
 
         public static string GET_PRODUCT_TYPES_URL = "api/common/GetProductTypeCBX";
-        public static string GET_PR_TYPES_MELNOTIX_URL = "api/common/GetPRTypeSGAPCBX";
+        public static string GET_PR_TYPES_SGAP_URL = "api/common/GetPRTypeSGAPCBX";
         public static string GET_SERVICES_URL = "api/common/GetServiceCBX";
         public static string GET_PROVIDER_TRACKING_URL = "api/tracking/GetProviderTrackingCBX";
 
