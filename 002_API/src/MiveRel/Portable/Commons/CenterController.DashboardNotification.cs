@@ -166,8 +166,8 @@ namespace MiveRel.Portable.Commons
             // The whole model is serialized with default Newtonsoft settings, so every public
             // property, including nulls, goes into the request body; renaming a property changes
             // the JSON field the server receives.
-            var dataOffset = JsonConvert.SerializeObject(data);
-            var response = await helper.PostDataTranferAsync(dataOffset, url);
+            var jsonContent = JsonConvert.SerializeObject(data);
+            var response = await helper.PostDataTranferAsync(jsonContent, url);
             return response;
         }
 
@@ -235,8 +235,8 @@ namespace MiveRel.Portable.Commons
             var url = GlobalParameter.HOST + GlobalParameter.POST_ADD_SG_AP_URL;
             // Serialized with default settings like UploadNotification, so the model's property
             // names define the request body.
-            var dataOffset = JsonConvert.SerializeObject(data);
-            var response = await helper.PostDataTranferAsync(dataOffset, url);
+            var jsonContent = JsonConvert.SerializeObject(data);
+            var response = await helper.PostDataTranferAsync(jsonContent, url);
             return response;
         }
     }

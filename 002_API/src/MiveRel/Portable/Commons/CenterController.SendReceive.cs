@@ -18,8 +18,8 @@ namespace MiveRel.Portable.Commons {
             var httpHelper = new HttpRequestHelper<List<MailerCurrentModel>>();
             // Dates are formatted into the URL with the current culture's default format; the
             // search text is escaped, so characters such as '&' or '?' stay part of it.
-            var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_ACCEPT_MAILER_URL, fromDate, toDate, customerid, EscapeUrlValue(txtSearch), pageIndex, pageSize);
-            var r = await httpHelper.GetDataTranferAsync(id);
+            var url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_ACCEPT_MAILER_URL, fromDate, toDate, customerid, EscapeUrlValue(txtSearch), pageIndex, pageSize);
+            var r = await httpHelper.GetDataTranferAsync(url);
             return r;
         }
         public async static Task<DataResponse<QuickInputModel>> CaculatePriceTo(QuickInputModel dataObject)
@@ -54,31 +54,31 @@ namespace MiveRel.Portable.Commons {
             var httpHelper = new HttpRequestHelper<List<SendMTModel>>();
             // Argument order must match the placeholder order in GET_ALL_SEND_MAILER_PREVIEW_URL;
             // swapping receiveProvince and txtSearch silently filters by the wrong field.
-            var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_SEND_MAILER_PREVIEW_URL, fromDate, toDate, EscapeUrlValue(receiveProvince), EscapeUrlValue(txtSearch), pageIndex, pageSize);
-            var r = await httpHelper.GetDataTranferAsync(id);
+            var url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_SEND_MAILER_PREVIEW_URL, fromDate, toDate, EscapeUrlValue(receiveProvince), EscapeUrlValue(txtSearch), pageIndex, pageSize);
+            var r = await httpHelper.GetDataTranferAsync(url);
             return r;
         }
         public async Task<DataResponse<List<MailerCODDelivery>>> GetAllMailerCODPreviewAsync(DateTime fromDate, DateTime toDate, string txtSearch, int pageIndex, int pageSize)
         {
             var httpHelper = new HttpRequestHelper<List<MailerCODDelivery>>();
-            var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_MAILER_COD_PREVIEW_URL, fromDate, toDate, EscapeUrlValue(txtSearch), pageIndex, pageSize);
-            var r = await httpHelper.GetDataTranferAsync(id);
+            var url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_MAILER_COD_PREVIEW_URL, fromDate, toDate, EscapeUrlValue(txtSearch), pageIndex, pageSize);
+            var r = await httpHelper.GetDataTranferAsync(url);
             return r;
         }
         public async static Task<DataResponse<MailerCODRemainingCount>> GetMailerCODRemainingCount(DateTime fromDate, DateTime toDate)
         {
             var httpHelper = new HttpRequestHelper<MailerCODRemainingCount>();
             // Only the date range is sent; the count is not narrowed by search text.
-            var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_REMAINING_RECEIPT_COUNT_URL, fromDate, toDate);
-            var r = await httpHelper.GetDataTranferAsync(id);
+            var url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_REMAINING_RECEIPT_COUNT_URL, fromDate, toDate);
+            var r = await httpHelper.GetDataTranferAsync(url);
             return r;
         }
         public async Task<DataResponse<List<ReceiveMTModel>>> GetAllReceiveMailerPreviewAsync(DateTime fromDate, DateTime toDate, string fromPO, string txtSearch, int pageIndex, int pageSize)
         {
             var httpHelper = new HttpRequestHelper<List<ReceiveMTModel>>();
 
-            var id = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_RECEIVE_MAILER_PREVIEW_URL, fromDate, toDate, fromPO, EscapeUrlValue(txtSearch), pageIndex, pageSize);
-            var r = await httpHelper.GetDataTranferAsync(id);
+            var url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_RECEIVE_MAILER_PREVIEW_URL, fromDate, toDate, fromPO, EscapeUrlValue(txtSearch), pageIndex, pageSize);
+            var r = await httpHelper.GetDataTranferAsync(url);
             return r;
         }
         public async static Task<DataResponse<string>> UpLoadOffLineDataSend(List<SendMTModel> dataObject)

@@ -30,8 +30,7 @@ namespace MiveRel.Portable.Commons
         {
 
             var httpRequestHelper = new HttpRequestHelper<List<TrackingM>>();
-            string url = "";
-            url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_TRACKING_BY_DEVICE_PREVIEW_URL, deviceid, EscapeUrlValue(txtSearch), pageIndex, pageSize);
+            string url = GlobalParameter.HOST + string.Format(GlobalParameter.GET_ALL_TRACKING_BY_DEVICE_PREVIEW_URL, deviceid, EscapeUrlValue(txtSearch), pageIndex, pageSize);
 
             var result = await httpRequestHelper.GetDataTranferAsync(url);
             return result;
