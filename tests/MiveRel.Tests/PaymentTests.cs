@@ -137,7 +137,7 @@ namespace MiveRel.Tests
             Open(16, "phat01");
             Assert.Equal(new[] { "DN00000001", "DN00000003" }, _app.Rows(null).Cast<ApproveAPItemVM>().Select(r => r.SendMailer.DocumentID));
             _app.Toolbar("Thêm");
-            Assert.IsType<AddMELNOTIX>(_app.Top);
+            Assert.IsType<AddSuggestAdvancePaymentPage>(_app.Top);
             _app.Tap("Tạm ứng chi hộ khách hàng");
             _app.TapRow(null, 1);
             Assert.Equal("Tạm ứng công tác phí", Labels()[0]);
@@ -246,7 +246,7 @@ namespace MiveRel.Tests
             _app.Click("Lưu");
 
             Assert.Equal("Lỗi: Vui lòng nhập nội dung!", _app.Alerts.Last());
-            Assert.IsType<AddMELNOTIX>(_app.Top);
+            Assert.IsType<AddSuggestAdvancePaymentPage>(_app.Top);
             Assert.Equal(3, _app.Server.Data.AdvanceRequests.Count);
         }
     }

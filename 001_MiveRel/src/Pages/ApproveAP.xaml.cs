@@ -44,7 +44,7 @@ namespace MiveRel.Pages
                 }
                 // Reloads whether or not an error came back, so the rows show the latest data
                 // either way.
-                _viewModel.LoadMELNOTIXPreview(true, false);
+                _viewModel.LoadSuggestAdvancePaymentPreview(true, false);
             }
         }
 
@@ -60,18 +60,18 @@ namespace MiveRel.Pages
                 {
                     CommonHelper.ShowMessage(Portable.Commons.GlobalParameter.ERROR_CAPTION_STRING, textError, this);
                 }
-                _viewModel.LoadMELNOTIXPreview(true, false);
+                _viewModel.LoadSuggestAdvancePaymentPreview(true, false);
             }
         }
 
         private void OnTapSearchButton(object sender, EventArgs args)
         {
-            _viewModel.LoadMELNOTIXPreview(true, false);
+            _viewModel.LoadSuggestAdvancePaymentPreview(true, false);
         }
 
         private void OnRefreshClick(object sender, EventArgs e)
         {
-            _viewModel.LoadMELNOTIXPreview(true, false);
+            _viewModel.LoadSuggestAdvancePaymentPreview(true, false);
         }
 
         private void PreviewList_ItemAppearing(object sender, ItemVisibilityEventArgs e)
@@ -86,7 +86,7 @@ namespace MiveRel.Pages
             var x = (ApproveAPItemVM)e.Item;
             if (e.Item == _viewModel.PreviewList[count - 1])
             {
-                _viewModel.LoadMELNOTIXPreview(false, true);
+                _viewModel.LoadSuggestAdvancePaymentPreview(false, true);
             }
         }
        

@@ -9,14 +9,14 @@ namespace MiveRel.Pages
     public partial class SuggestAdvancePaymentPage : ContentPage
     {
         #region Members
-        private readonly MELNOTIXViewModel _viewModel;
+        private readonly SuggestAdvancePaymentViewModel _viewModel;
         #endregion
 
         public SuggestAdvancePaymentPage()
         {
             InitializeComponent();
 
-            _viewModel = new MELNOTIXViewModel();
+            _viewModel = new SuggestAdvancePaymentViewModel();
             _viewModel.ProcessDataError += _viewModel_ProcessDataError;
 
             this.BindingContext = _viewModel;
@@ -26,7 +26,7 @@ namespace MiveRel.Pages
         {
             base.OnAppearing();
 
-            // This runs on every appearance, so the list reloads after returning from AddMELNOTIX.
+            // This runs on every appearance, so the list reloads after returning from AddSuggestAdvancePaymentPage.
             _viewModel.LoadData();
 
         }
@@ -37,16 +37,16 @@ namespace MiveRel.Pages
         }
         private void OnAddClickInput(object sender, EventArgs e)
         {
-            Navigation.PushAsync(new AddMELNOTIX());
+            Navigation.PushAsync(new AddSuggestAdvancePaymentPage());
         }
         private void OnTapSearchButton(object sender, EventArgs args)
         {
-            _viewModel.LoadMELNOTIXPreview(isRefresh: true);
+            _viewModel.LoadSuggestAdvancePaymentPreview(isRefresh: true);
         }
 
         private void OnRefreshClick(object sender, EventArgs e)
         {
-            _viewModel.LoadMELNOTIXPreview(isRefresh: true);
+            _viewModel.LoadSuggestAdvancePaymentPreview(isRefresh: true);
         }
 
         private void PreviewList_ItemAppearing(object sender, ItemVisibilityEventArgs e)
@@ -60,7 +60,7 @@ namespace MiveRel.Pages
             // When the last item scrolls into view, the next page is requested.
             if (e.Item == _viewModel.PreviewList[itemsCount - 1])
             {
-                _viewModel.LoadMELNOTIXPreview(false, true);
+                _viewModel.LoadSuggestAdvancePaymentPreview(false, true);
             }
         }
 

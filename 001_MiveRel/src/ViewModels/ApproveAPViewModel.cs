@@ -85,13 +85,13 @@ namespace MiveRel.ViewModels
 
         public void LoadData()
         {
-            LoadMELNOTIXPreview();
+            LoadSuggestAdvancePaymentPreview();
         }
         /// <summary>
         /// isRefresh restarts from page 0 with an empty list. isLoadMore stops an empty or failed
         /// extra page from showing the no-items state over rows already listed.
         /// </summary>
-        public async void LoadMELNOTIXPreview(bool isRefresh = false, bool isLoadMore = false)
+        public async void LoadSuggestAdvancePaymentPreview(bool isRefresh = false, bool isLoadMore = false)
         {
             if (isRefresh)
             {

@@ -12,7 +12,7 @@ namespace MiveRel.ViewModels
     /// Lists staff advance-payment requests awaiting approval, page by page and filtered by
     /// KeyWord. Paging ends at the first short or empty page.
     /// </summary>
-    public class MELNOTIXViewModel : BaseItemViewModel
+    public class SuggestAdvancePaymentViewModel : BaseItemViewModel
     {
         public bool IsLoaded { get; set; }
 
@@ -74,7 +74,7 @@ namespace MiveRel.ViewModels
         private int _pageSize { get; set; }
         private bool _isEndedList { get; set; }
 
-        public MELNOTIXViewModel()
+        public SuggestAdvancePaymentViewModel()
         {
             PreviewList = new ObservableCollection<ApproveAPItemVM>();
             IsLoaded = false;
@@ -88,14 +88,14 @@ namespace MiveRel.ViewModels
 
         public void LoadData()
         {
-            LoadMELNOTIXPreview(true);
+            LoadSuggestAdvancePaymentPreview(true);
         }
 
         /// <summary>
         /// isRefresh clears the list and restarts at page 0. isLoadMore keeps IsNoItemInList
         /// unchanged, so rows already shown stay visible.
         /// </summary>
-        public async void LoadMELNOTIXPreview(bool isRefresh = false, bool isLoadMore = false)
+        public async void LoadSuggestAdvancePaymentPreview(bool isRefresh = false, bool isLoadMore = false)
         {
             if (isRefresh)
             {

@@ -15,7 +15,7 @@ namespace MiveRel.ViewModels
 	/// View model for the new-advance form; request types are keyed by display name and mapped to
 	/// server IDs only on submit.
 	/// </summary>
-	public class AddMELNOTIXViewModel : BaseItemViewModel
+	public class AddSuggestAdvancePaymentViewModel : BaseItemViewModel
 	{
 		private string _PRTypeID;
 		private decimal _TotalAmt;
@@ -36,7 +36,7 @@ namespace MiveRel.ViewModels
 			}
 		}
 		/// <summary>
-		/// Holds the selected type's display name, not its ID; CreateAGAP looks the ID up in
+		/// Holds the selected type's display name, not its ID; CreateSuggestAdvancePayment looks the ID up in
 		/// _PRTypeDic.
 		/// </summary>
 		public string PRTypeID
@@ -80,7 +80,7 @@ namespace MiveRel.ViewModels
 				SetProperty(ref _Description, value);
 			}
 		}
-		public AddMELNOTIXViewModel()
+		public AddSuggestAdvancePaymentViewModel()
 		{
 
 		}
@@ -144,7 +144,7 @@ namespace MiveRel.ViewModels
 		/// The dictionary lookup throws KeyNotFoundException if no type is selected or types never
 		/// loaded, leaving the loading popup shown.
 		/// </summary>
-		public async void CreateAGAP()
+		public async void CreateSuggestAdvancePayment()
 		{
 			CommonHelper.ShowLoadingPopup("Đang tải...");
 			var sendData = new AddSGAdvancePaymentModel()

@@ -7,25 +7,25 @@ using MiveRel.Commons;
 
 namespace MiveRel.Pages
 {
-    public partial class AddMELNOTIX : ContentPage
+    public partial class AddSuggestAdvancePaymentPage : ContentPage
     {
         #region EventHanlder
 
         public event CompletedDelegate CompletedSelected;
-        public delegate void CompletedDelegate(Object sender, AddMELNOTIXViewModel data);
+        public delegate void CompletedDelegate(Object sender, AddSuggestAdvancePaymentViewModel data);
 
         #endregion
 
         #region Fields
 
-        private AddMELNOTIXViewModel _viewModel = new AddMELNOTIXViewModel();
+        private AddSuggestAdvancePaymentViewModel _viewModel = new AddSuggestAdvancePaymentViewModel();
         private bool _isExpandList = false;
 
         #endregion
 
         #region Constructor
 
-        public AddMELNOTIX()
+        public AddSuggestAdvancePaymentPage()
         {
             InitializeComponent();
 
@@ -133,7 +133,7 @@ namespace MiveRel.Pages
                 {
                     _viewModel.TotalAmt = inputValue;
                     _viewModel.Description = content;
-                    _viewModel.CreateAGAP();
+                    _viewModel.CreateSuggestAdvancePayment();
                 }
                 else
                 {
