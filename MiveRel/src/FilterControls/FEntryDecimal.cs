@@ -46,7 +46,7 @@ namespace MiveRel.FilterControls
             // Empty text, or text that is not a number in the current culture, gives no value, so
             // an optional empty field reads as null.
             decimal value;
-            return decimal.TryParse(Text, out value) ? (object)value : null;
+            return decimal.TryParse(Text, out value) ? value : null;
         }
 
         public void SetValue(object value)

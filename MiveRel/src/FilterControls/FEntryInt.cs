@@ -44,7 +44,7 @@ namespace MiveRel.FilterControls
         {
             // Empty text, decimals such as "1.5" and values outside Int32 range give no value.
             int value;
-            return int.TryParse(Text, out value) ? (object)value : null;
+            return int.TryParse(Text, out value) ? value : null;
         }
 
         public void SetValue(object value)
