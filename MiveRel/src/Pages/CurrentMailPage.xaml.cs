@@ -62,9 +62,9 @@ namespace MiveRel.Pages
 		
 			// Only the text before the first ':' is passed on. A string with no ':' is passed
 			// whole, and Split always yields at least one element.
-			var phoneNumberParts = itemSelected.Split (':').First (); //Get the first item of the split string
+			var employeeId = itemSelected.Split (GlobalParameter.SPLIT_EMPLOYEE_CHARACTER).First (); //Get the first item of the split string
 
-			var result = await _viewModel.DeliveryMailerAsync (phoneNumberParts);
+			var result = await _viewModel.DeliveryMailerAsync (employeeId);
 			if (!string.IsNullOrEmpty (result)) {
 				CommonHelper.ShowMessage (GlobalParameter.ERROR_CAPTION_STRING, result, this);
 			}

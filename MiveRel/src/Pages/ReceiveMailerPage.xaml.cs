@@ -118,7 +118,7 @@ namespace MiveRel.Pages
         {
             // Only the text before the first ':' is sent as the employee. For example, "E01:Name"
             // gives "E01", and a value with no ':' is sent whole.
-            string emSelected = itemSelected.Split(':').First();
+            string emSelected = itemSelected.Split(GlobalParameter.SPLIT_EMPLOYEE_CHARACTER).First();
             var error = await _viewModel.ReceiveMailerAsync(_option, emSelected);
 
             if (!String.IsNullOrEmpty(error)) 
