@@ -53,7 +53,7 @@ namespace MiveRel.Pages
             }
             catch (Exception ex)
             {
-                CommonHelper.ShowMessage("Lỗi", ex.Message, this);
+                CommonHelper.ShowMessage(GlobalParameter.ERROR_CAPTION_STRING, ex.Message, this);
             }
         }
 
@@ -66,7 +66,7 @@ namespace MiveRel.Pages
             }
             catch (Exception ex)
             {
-                CommonHelper.ShowMessage("Lỗi", ex.Message, this);
+                CommonHelper.ShowMessage(GlobalParameter.ERROR_CAPTION_STRING, ex.Message, this);
             }
         }
 
@@ -79,7 +79,7 @@ namespace MiveRel.Pages
             }
             catch (Exception ex)
             {
-                CommonHelper.ShowMessage("Lỗi", ex.Message, this);
+                CommonHelper.ShowMessage(GlobalParameter.ERROR_CAPTION_STRING, ex.Message, this);
             }
         }
 
@@ -92,7 +92,7 @@ namespace MiveRel.Pages
             }
             catch (Exception ex)
             {
-                CommonHelper.ShowMessage("Lỗi", ex.Message, this);
+                CommonHelper.ShowMessage(GlobalParameter.ERROR_CAPTION_STRING, ex.Message, this);
             }
         }
 
@@ -269,7 +269,7 @@ namespace MiveRel.Pages
             {
                 // A failed push says why and leaves the tiles tappable again.
                 _isNavigate = false;
-                CommonHelper.ShowMessage("Lỗi", ex.Message, this);
+                CommonHelper.ShowMessage(GlobalParameter.ERROR_CAPTION_STRING, ex.Message, this);
             }
         }
 
@@ -465,7 +465,7 @@ namespace MiveRel.Pages
             }
             catch (Exception ex)
             {
-                CommonHelper.ShowMessage("Lỗi", ex.Message, this);
+                CommonHelper.ShowMessage(GlobalParameter.ERROR_CAPTION_STRING, ex.Message, this);
             }
 
             try
@@ -474,7 +474,7 @@ namespace MiveRel.Pages
             }
             catch (Exception ex)
             {
-                CommonHelper.ShowMessage("Lỗi", ex.Message, this);
+                CommonHelper.ShowMessage(GlobalParameter.ERROR_CAPTION_STRING, ex.Message, this);
             }
 
             try
@@ -483,7 +483,7 @@ namespace MiveRel.Pages
             }
             catch (Exception ex)
             {
-                CommonHelper.ShowMessage("Lỗi", ex.Message, this);
+                CommonHelper.ShowMessage(GlobalParameter.ERROR_CAPTION_STRING, ex.Message, this);
             }
 
             try
@@ -492,7 +492,7 @@ namespace MiveRel.Pages
             }
             catch (Exception ex)
             {
-                CommonHelper.ShowMessage("Lỗi", ex.Message, this);
+                CommonHelper.ShowMessage(GlobalParameter.ERROR_CAPTION_STRING, ex.Message, this);
             }
         }
     }

@@ -29,7 +29,7 @@ namespace MiveRel.Pages
 
         private async void ConfirmExit()
         {
-            var result = await DisplayAlert("Thông báo", "Bạn có muốn thoát khỏi ứng dụng?", "Có", "Không");
+            var result = await DisplayAlert(GlobalParameter.NOTIFY_CAPTION_STRING, "Bạn có muốn thoát khỏi ứng dụng?", "Có", "Không");
 
             if (!result)
             {

@@ -199,7 +199,7 @@ namespace MiveRel.Pages
   }
   private async void ConfirmExit()
   {
-   var ret = await DisplayAlert("Thông báo", "Bạn có muốn thoát khỏi ứng dụng?", "Có", "Không");
+   var ret = await DisplayAlert(GlobalParameter.NOTIFY_CAPTION_STRING, "Bạn có muốn thoát khỏi ứng dụng?", "Có", "Không");
    if (ret)
    {
     if (Device.OS == TargetPlatform.Android)
