@@ -37,7 +37,7 @@ namespace MiveRel.Pages
 
         private void _timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            _viewModel.LoadData(true, true);
+            Device.BeginInvokeOnMainThread(() => _viewModel.LoadData(true, true));
         }
 
         private void _viewModel_ProcessDataError(object sender, string error)

@@ -23,7 +23,7 @@ namespace MiveRel.Pages
 			BindingContext = _viewModel;
 
 			// System.Timers.Timer raises Elapsed on a thread-pool thread every 5000 ms, so
-			// LoadNewNotification runs off the UI thread.
+			// LoadNewNotification is started on the main thread.
 			_timer = new Timer(5000);
 			_timer.Enabled = true;
 
@@ -47,7 +47,7 @@ namespace MiveRel.Pages
 
 		void _timer_Elapsed(object sender, ElapsedEventArgs e)
 		{
-			_viewModel.LoadNewNotification();
+			Device.BeginInvokeOnMainThread(() => _viewModel.LoadNewNotification());
 		}
 
 		protected override void OnAppearing()

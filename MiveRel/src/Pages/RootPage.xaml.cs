@@ -91,7 +91,7 @@ namespace MiveRel.Pages
   /// </summary>
   private void _timer_Elapsed(object sender, ElapsedEventArgs e)
   {
-   MenuViewModel.LoadNotificationCounter();
+   Device.BeginInvokeOnMainThread(() => MenuViewModel.LoadNotificationCounter());
   }
   /// <summary>
   /// Maps the menu item's Id to a page; an Id outside 0–19 opens DefaultPage.
